@@ -359,7 +359,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
     private void ShowEndingScroll(int guestId)
     {
         var save = SaveManager.Instance;
-        Guest guest = save.Guests[guestId];
+        Ralnebex.SaveData.Entity.Guest guest = save.Guests[guestId];
         var json = JsonManager.Instance;
         var characterMaster = json.Characters[guestId];
 

@@ -39,7 +39,7 @@ public class GuestViewManager : MonoBehaviour
 	private GameObject _balloonLayerObj;
 
 	/// <summary>
-	/// Three slots indexed by Guest.SeatPos (left, center, right); filled in Start and never
+	/// Three slots indexed by Guest.Position (left, center, right); filled in Start and never
 	/// resized, so every loop below assumes exactly three non-null entries.
 	/// </summary>
 	private GameModel _model;
@@ -103,7 +103,7 @@ public class GuestViewManager : MonoBehaviour
 			guest.UpdateGuest(deltaTime, isRestore, restoreServedFoodsAvailableTime, isFever);
 		}
 
-		List<int> wvList = new List<int> { (int)Guest.SeatPos.Left, (int)Guest.SeatPos.Center, (int)Guest.SeatPos.Right };
+		List<int> wvList = new List<int> { (int)Guest.Position.Left, (int)Guest.Position.Center, (int)Guest.Position.Right };
 		List<int> currentWvList = new List<int>();
 
 		// Each pass gives every seat still producing complaints another AddGuchi call; a seat

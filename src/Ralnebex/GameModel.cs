@@ -10,7 +10,7 @@ namespace Ralnebex
     /// <summary>
     /// Persistent singleton that caches lookups built from the master data and saved guest state.
     /// </summary>
-    public class GameModel : Ralnebex.SingletonMonoBehaviour<GameModel>
+    public class GameModel : global::SingletonMonoBehaviour<GameModel>
     {
         public GameObject m_TAP_URL;
 

@@ -100,7 +100,7 @@ namespace Ralnebex.Scene.Guest
             for (int i = 0; i < foodImages.Length; i++)
             {
                 Debug.Log("好きなおでん=" + chara.favorite_food_ids[i]);
-                foodImages[i].sprite = global::Utility.GetFoodSprite(chara.favorite_food_ids[i]);
+                foodImages[i].sprite = Utility.GetFoodSprite(chara.favorite_food_ids[i]);
             }
 
             // Overwrites the sprite set above with the guest's current regular level.
@@ -166,7 +166,7 @@ namespace Ralnebex.Scene.Guest
             int popIndex = (int)lv - 1;
             if (guestImages[popIndex] == null)
             {
-                guestImages[popIndex] = global::Utility.GetGuestImage(_guestId, lv);
+                guestImages[popIndex] = Utility.GetGuestImage(_guestId, lv);
             }
             return guestImages[popIndex];
         }

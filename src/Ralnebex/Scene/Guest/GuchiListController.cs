@@ -88,7 +88,7 @@ namespace Ralnebex.Scene.Guest
                         }
 
                         lockNodeController.SetTitle(strLockGuchiText);
-                        lockNodeController.SetBackground(global::Utility.GetLockCellSprite(guestId)); 
+                        lockNodeController.SetBackground(Utility.GetLockCellSprite(guestId)); 
                         lockNodeController.SetInteractable(true);
                     }
                     else
@@ -114,7 +114,7 @@ namespace Ralnebex.Scene.Guest
                     string title = json.guchi_title;
                     string detail = json.guchi_detail;
 
-                    nodeController.SetCellBackground(global::Utility.GetCellSprite(json.balloon_type));
+                    nodeController.SetCellBackground(Utility.GetCellSprite(json.balloon_type));
                     nodeController.SetCountNumber(data.catchedCount);
                     nodeController.SetInteractable(true);
                     nodeController.SetTitle(title);

@@ -1,5 +1,4 @@
 using Ralnebex.Json.Entity;
-using Ralnebex.Scene.Result;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -81,8 +81,8 @@ namespace Ralnebex.Scene.Guest
                     buttonController.SetInteractable(true);
                     buttonController.SetCompleteActive(save[guestId].isCompleted);
                     buttonController.SetNewBadgeActive(!save[guestId].isRead);
-                    buttonController.SetGaugeImage(global::Utility.GetGaugeSprite(popLv));
-                    buttonController.SetGuestImage(global::Utility.GetGuestImage(guestId, popLv));
+                    buttonController.SetGaugeImage(Utility.GetGaugeSprite(popLv));
+                    buttonController.SetGuestImage(Utility.GetGuestImage(guestId, popLv));
 
                     int id = guestId;
                     buttonController.AddOnClickListener(() => {

@@ -1,0 +1,21 @@
+// Not a stand-in itself: the printing shared by the SDK stand-ins, which write each call as one
+// Debug.Log line in call syntax, e.g. `AppsFlyer.setAppID("123")`.
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+static class SdkLog
+{
+    public static void Call(string call, params object[] args)
+    {
+        Debug.Log(call + "(" + string.Join(", ", args.Select(Format)) + ")");
+    }
+
+    static string Format(object arg)
+    {
+        if (arg == null) return "null";
+        if (arg is string s) return "\"" + s + "\"";
+        return Convert.ToString(arg, CultureInfo.InvariantCulture);
+    }
+}
