@@ -1,5 +1,5 @@
-// Not a stand-in itself: the printing shared by the SDK stand-ins, which write each call as one
-// Debug.Log line in call syntax, e.g. `AppsFlyer.setAppID("123")`.
+// Part of the SDK stand-ins (TalkingDataGA, AppsFlyer, AppLovin, AndroidJavaObject): the printing
+// they share, one Debug.Log line per call in call syntax, e.g. `AppsFlyer.setAppID("123")`.
 using System;
 using System.Globalization;
 using System.Linq;

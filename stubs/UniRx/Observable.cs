@@ -123,7 +123,8 @@ namespace UniRx
         {
             get
             {
-                if (driver == null)
+                // The engine's Reset marks only the GameObject destroyed.
+                if (driver == null || driver.gameObject == null)
                 {
                     var go = new GameObject("UniRx");
                     DontDestroyOnLoad(go);

@@ -67,3 +67,9 @@ namespace UnityEngine
 
     public class Canvas : Behaviour { }
 }
+
+// Named by a using directive only; nothing of it is called.
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ISocialPlatform { }
+}

@@ -144,7 +144,11 @@ namespace UnityEngine
         /// <summary>Unloads everything and forgets the registered scenes, for a new start in the same process.</summary>
         public static void Reset()
         {
-            foreach (var go in objects) go.destroyed = true;
+            foreach (var go in objects)
+            {
+                go.destroyed = true;
+                foreach (var c in go.components) c.destroyed = true;
+            }
             objects.Clear(); routines.Clear(); invokes.Clear(); destroyQueue.Clear(); loadQueue.Clear(); scenes.Clear();
             sceneBuilders.Clear(); resources.Clear();
             ActiveSceneRef = null; HasQuit = false; Development = false; FrameCount = 0;

@@ -135,6 +135,8 @@ namespace UnityEngine
 
         public Rect rect { get; private set; }
 
+        public Rect textureRect { get { return rect; } }
+
         public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)

@@ -27,6 +27,11 @@ namespace UnityEngine
         internal static void Reset() { time = 0; deltaTime = 0; _timeScale = 1f; Application.targetFrameRate = -1; }
     }
 
+    public static class QualitySettings
+    {
+        public static int vSyncCount { get; set; }
+    }
+
     public enum KeyCode { Escape = 27 }
 
     public static class Input

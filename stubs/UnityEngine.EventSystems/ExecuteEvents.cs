@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.EventSystems.ExecuteEvents.Execute: calls the functor on every component
+// of the target that implements the handler (Behaviours only while active and enabled).
+using System;
+using System.Linq;
+
+namespace UnityEngine.EventSystems
+{
+    public static class ExecuteEvents
+    {
+        public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+
+        /// <summary>Returns whether any component handled the event.</summary>
+        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        {
+            if (target == null) return false;
+            var handlers = target.GetComponents<Component>()
+                .Where(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)).Cast<T>().ToList();
+            foreach (var handler in handlers)
+            {
+                try { functor(handler, eventData); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
+            return handlers.Count > 0;
+        }
+    }
+}
