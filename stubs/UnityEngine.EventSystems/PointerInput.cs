@@ -1,6 +1,7 @@
-// Stand-in for the EventSystem's touch input module, for the host: a tap sends pointer down then
-// click to the object's handlers (its Button and Toggle among them); a Dropdown choice sets the
-// value. A CanvasGroup above the object with blocksRaycasts off lets no touch through.
+// Stand-in for the EventSystem's touch input module, for the host: a tap (after the Starts still
+// pending, as in a frame) sends pointer down then click to the object's handlers (its Button and
+// Toggle among them); a Dropdown choice sets the value. A CanvasGroup above the object with
+// blocksRaycasts off lets no touch through.
 namespace UnityEngine.EventSystems
 {
     public static class PointerInput
@@ -8,6 +9,7 @@ namespace UnityEngine.EventSystems
         public static void Tap(GameObject go)
         {
             if (!go.activeInHierarchy || !ReceivesTouches(go)) return;
+            Engine.StartPending();
             var data = new PointerEventData();
             ExecuteEvents.Execute<IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown((PointerEventData)d));
             ExecuteEvents.Execute<IPointerClickHandler>(go, data, (h, d) => h.OnPointerClick((PointerEventData)d));
@@ -18,6 +20,7 @@ namespace UnityEngine.EventSystems
         {
             var dropdown = go.GetComponent<UI.Dropdown>();
             if (dropdown == null || !dropdown.IsActive() || !dropdown.IsInteractable() || !ReceivesTouches(go)) return;
+            Engine.StartPending();
             dropdown.value = index;
         }
 

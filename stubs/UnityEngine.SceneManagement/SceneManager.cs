@@ -30,6 +30,8 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
+            // A load that must happen is not held up by the held ones before it: they are dropped.
+            Engine.loadQueue.RemoveAll(pending => !pending.operation.allowSceneActivation);
             LoadSceneAsync(sceneName, mode);
         }
 

@@ -96,13 +96,7 @@ namespace UnityEngine
         {
             Time.BeginFrame();
             Input.BeginFrame();
-            var behaviours = LiveBehaviours();
-            foreach (var b in behaviours)
-            {
-                if (b.started || !b.isActiveAndEnabled || !b.awoken) continue;
-                b.started = true;
-                if (CallByName(b, "Start", null) is IEnumerator e && b is MonoBehaviour mb) mb.StartCoroutine(e);
-            }
+            var behaviours = StartPending();
             foreach (var b in behaviours)
                 if (b.started && b.isActiveAndEnabled) CallByName(b, "Update", null);
             foreach (var inv in invokes.Where(i => i.time <= Time.time).ToList())
@@ -120,6 +114,24 @@ namespace UnityEngine
             if (HasQuit) return;
             Time.EndFrame();
             FrameCount++;
+        }
+
+        /// <summary>Start on the live behaviours not yet started, as Unity does first in a frame, before its
+        /// input module reads touches, and again on those that these Starts made; returns the live behaviours.</summary>
+        internal static List<Behaviour> StartPending()
+        {
+            while (true)
+            {
+                var behaviours = LiveBehaviours();
+                var pending = behaviours.Where(b => !b.started && b.isActiveAndEnabled && b.awoken).ToList();
+                if (pending.Count == 0) return behaviours;
+                foreach (var b in pending)
+                {
+                    if (b.started || !b.isActiveAndEnabled) continue;
+                    b.started = true;
+                    if (CallByName(b, "Start", null) is IEnumerator e && b is MonoBehaviour mb) mb.StartCoroutine(e);
+                }
+            }
         }
 
         static List<Behaviour> LiveBehaviours()
@@ -296,6 +308,7 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
+                DisableTree(go); // OnDisable on the whole tree first, while its hierarchy is whole
                 foreach (Transform child in go.transform) DestroyNow(child.gameObject);
                 foreach (var c in go.components.ToList()) DestroyComponent(c);
                 go.transform.SetParentRaw(null);
