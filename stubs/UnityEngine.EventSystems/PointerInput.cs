@@ -1,7 +1,8 @@
 // Stand-in for the EventSystem's touch input module, for the host: a tap (after the Starts still
 // pending, as in a frame) sends pointer down then click to the object's handlers (its Button and
 // Toggle among them); a Dropdown choice sets the value. A CanvasGroup above the object with
-// blocksRaycasts off lets no touch through.
+// blocksRaycasts off lets no touch through, nor does a disabled Collider2D on the object (the
+// physics raycaster finds only enabled colliders).
 namespace UnityEngine.EventSystems
 {
     public static class PointerInput
@@ -26,6 +27,8 @@ namespace UnityEngine.EventSystems
 
         static bool ReceivesTouches(GameObject go)
         {
+            var hit = go.GetComponent<Collider2D>();
+            if (hit != null && !hit.enabled) return false;
             for (var t = go.transform; t != null; t = t.parent)
                 foreach (var group in t.GetComponents<CanvasGroup>())
                     if (group.enabled && !group.blocksRaycasts) return false;
