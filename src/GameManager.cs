@@ -186,9 +186,9 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
                 // makes delta about 600.02, so the food time drops by 600 at once and isSaved
                 // tells UpdateSeat that the delta is a catch-up.
                 delta += diff;
-                save.Time = 0;
                 isSaved = true;
             }
+            save.Time = 0;
         }
 
         // This holds the time left before the decrement, not a bool; UpdateSeat receives the old

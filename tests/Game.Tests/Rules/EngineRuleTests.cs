@@ -20,14 +20,7 @@ public class EngineRuleTests
         return data;
     }
 
-    /// <summary>Starts Main; GameManager's popup statics start as in a new process, since they outlive InProcess.Start.</summary>
-    static void StartMain(string data)
-    {
-        GameManager.IsNewGuchiEvent = GameManager.IsNewGuestEvent = GameManager.IsNewFoodEvent = false;
-        GameManager.IsLevelupEvent = GameManager.IsExitEvent = false;
-        GameManager.GuchiDuration = 0;
-        InProcess.Start("Main", data);
-    }
+    static void StartMain(string data) => InProcess.Start("Main", data);
 
     static Transform Layer(string name) => GameObject.Find(name).transform;
 

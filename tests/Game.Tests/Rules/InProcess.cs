@@ -14,6 +14,10 @@ public static class InProcess
     /// <summary>A new start of the app on the data folder: everything unloaded, PlayerPrefs read anew.</summary>
     public static void Start(string scene, string dataPath, bool development = false)
     {
+        // GameManager's popup statics outlive the engine's reset: they start as in a new process.
+        GameManager.IsNewGuchiEvent = GameManager.IsNewGuestEvent = GameManager.IsNewFoodEvent = false;
+        GameManager.IsLevelupEvent = GameManager.IsExitEvent = false;
+        GameManager.GuchiDuration = GameManager.WaitingPopupCount = 0;
         Environment.SetEnvironmentVariable(Application.DataPathVariable, dataPath);
         Engine.Reset();
         Engine.Development = development;
