@@ -61,9 +61,8 @@ public class StallFlowTests
     {
         var p = Prepared(Guest5);
         var settings = "TopCanvas/TabLayer/SettingTab(Clone)/Layer1/";
-        var output = p.Run("tap Canvas/DebugButton\nwait 181\npause\nresume\ntap Canvas/TabBar/SettingButton\nwait 1\n"
+        var output = p.Run("tap Canvas/DebugButton\nwait 40\npause\nresume\ntap Canvas/TabBar/SettingButton\nwait 1\n"
             + "show GuestViewManager\nshow BalloonLayer\ntap " + settings + "DebugTitleBackButton\nshow Canvas\n", "--development", "Main");
-        Assert.Matches("自動セーブを開始\nSaveManager: Save\nセーブした", output);
         Assert.Matches("> pause\n(.*\n)*SaveManager::OnApplicationPause pauseStatus=True\nSaveManager: Save\n", output);
         Assert.Matches("DebugTitleBackButton\n(.*\n)*SaveManager: Save\nセーブした\n(.*\n)*> show Canvas\nCanvas\n", output);
         var seats = Blocks(output, "show GuestViewManager")[0];
@@ -83,17 +82,16 @@ public class StallFlowTests
             Assert.Equal((saved[i].guchiId, saved[i].posX, saved[i].posY), (restored[i].guchiId, restored[i].posX, restored[i].posY));
         var gauge = Gauge(output);
 
-        // Ten minutes away: caught up in the first frame.
+        // Ten minutes away: caught up in the first frame; guests with complaints left let them out.
         SetPrefs(p, ("PREF_KEY_GAME_TIME", (DateTime.Now.Ticks - 600 * TimeSpan.TicksPerSecond).ToString()));
-        output = p.Run("wait 1.1\nshow Canvas/Gauge\n", "Main");
-        Assert.Matches("DiffTIme=60[0-9]\n", output);
+        output = p.Run("wait 1.1\nshow Canvas/Gauge\ntap Canvas/DebugButton\nwait 181\n", "--development", "Main");
+        var caughtUp = Regex.Match(output, "DiffTIme=60[0-9]\n(.*\n)*?> ").Value;
+        Assert.NotEmpty(caughtUp);
+        foreach (var seat in seated.Where(s => s?.Energy > 0)) Assert.Contains("愚痴を生成します。guestId=" + seat.Id + "\n", caughtUp);
         Assert.InRange(gauge - Gauge(output), 0.04f, 0.07f);
+        Assert.Matches("> wait 181\n(.*\n)*自動セーブを開始\nSaveManager: Save\nセーブした", output);
         var later = Saved<List<SavedBalloon>>(p, "PREF_KEY_BALLOONS");
         for (int i = 0; i < restored.Count; i++) Assert.True(later[i].totalTime >= restored[i].totalTime + 600);
-        // A guest with complaints left lets out the ones of those ten minutes.
-        var moved = Saved<List<GuestSeta>>(p, "PREF_KEY_SEAT_GUEST_SEATS");
-        for (int i = 0; i < seated.Count; i++)
-            if (seated[i].Energy > 0) Assert.True(moved[i].Pop > seated[i].Pop);
     }
 
     [Fact]

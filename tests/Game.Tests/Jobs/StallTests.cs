@@ -76,13 +76,14 @@ public class StallTests
     [Fact]
     public void ASpentGuestPaysItsBillAndMoneyReleasesFoods()
     {
-        var output = new PlayerProcess().Run(Help + Play(70, bills: false) + "show GuestViewManager\nshow Canvas/Money\n"
-            + "tap GuestViewManager/GuestSeatLeft/Bill\ntap GuestViewManager/GuestSeatCenter/Bill\ntap GuestViewManager/GuestSeatRight/Bill\n"
+        // Each seat is shown just before its bill is tapped, as a bill may come up in the frame after a tap.
+        var output = new PlayerProcess().Run(Help + Play(70, bills: false) + "show Canvas/Money\n"
+            + string.Concat(new[] { "Left", "Center", "Right" }.Select(s => $"show GuestViewManager/GuestSeat{s}\ntap GuestViewManager/GuestSeat{s}/Bill\n"))
             + "show CoinFlyManager\nwait 1\nshow Canvas/Money\n" + Play(100), "Main");
-        var charges = Regex.Matches(Shown(output, 0), @"一共是(\d+)元").Select(m => int.Parse(m.Groups[1].Value)).ToList();
+        var charges = Enumerable.Range(1, 3).SelectMany(n => Regex.Matches(Shown(output, n), @"一共是(\d+)元")).Select(m => int.Parse(m.Groups[1].Value)).ToList();
         Assert.NotEmpty(charges);
-        Assert.Contains("CoinFly(Clone) [coin]", Shown(output, 2));
-        Assert.Equal(Money(Shown(output, 1)) + charges.Sum(), Money(Shown(output, 3)));
+        Assert.Contains("CoinFly(Clone) [coin]", Shown(output, 4));
+        Assert.Equal(Money(Shown(output, 0)) + charges.Sum(), Money(Shown(output, 5)));
         Assert.Contains("新的关东煮:Food 4", output);
         Assert.Contains("Audio: sound se_NewFood", output);
     }
