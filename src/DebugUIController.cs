@@ -133,6 +133,7 @@ public class DebugUIController : MonoBehaviour
                 if (id != targetCharaId)
                 {
                     Ralnebex.Json.Entity.Character conflictCharaData = charas[id];
+                    DebugDBDAO.DeleteCharaData(id);
                     SetCharaFlag(id, conflictCharaData, true);
                 }
             }
