@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's value types: Vector2, Vector3, Quaternion (Euler angles only), Color,
+// Stand-in for UnityEngine's value types: Vector2, Vector3, Vector4, Quaternion (identity only), Color,
 // Rect and Mathf, with the members the scripts call.
 using System;
 
