@@ -7,9 +7,6 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    /// <summary>The Main scene's builder (a field, so that it is no second entry point of the program).</summary>
-    static readonly Action Main = BuildMain;
-
     static Sprite[] numberSprites;
 
     public static GameObject BalloonPrefab => Prefab("Balloon", BuildBalloon);

@@ -15,7 +15,7 @@ public static partial class Scenes
         Engine.RegisterScene("Splash", Splash);
         Engine.RegisterScene("Title", Title);
         Engine.RegisterScene("HouseAd", HouseAd);
-        Engine.RegisterScene("Main", Main);
+        Engine.RegisterScene("Main", BuildMain);
         Engine.RegisterScene("Ending", Ending);
         Engine.RegisterScene("Debug", DebugScene);
         Engine.RegisterScene("Help", Help);

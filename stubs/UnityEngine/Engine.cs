@@ -54,7 +54,7 @@ namespace UnityEngine
         /// <summary>Set once the app has quit (Application.Quit or the host's Quit).</summary>
         public static bool HasQuit { get; private set; }
 
-        public static int FrameCount { get; private set; }
+        static int FrameCount { get; set; }
 
         internal static SceneRef CreationSceneRef { get { return prefabDepth > 0 ? null : buildingScene ?? ActiveSceneRef; } }
 
