@@ -5,6 +5,9 @@ namespace Game.Tests;
 /// <summary>Runs the player as its own process, with its own data folder, on a script of commands.</summary>
 public sealed class PlayerProcess
 {
+    /// <summary>What the n-th show command of a run printed.</summary>
+    public static string Shown(string output, int n) => output.Split("> show")[n + 1].Split("\n> ")[0];
+
     public string DataPath { get; } = Directory.CreateTempSubdirectory("oden-test-").FullName;
 
     /// <summary>Runs the script (one command a line) and returns what the player printed.</summary>

@@ -1,11 +1,10 @@
+using static Game.Tests.PlayerProcess;
+
 namespace Game.Tests.Jobs;
 
 /// <summary>Jobs 1, 2, 20 and 21: start, title, the Debug scene and the Help scene.</summary>
 public class BootTests
 {
-    /// <summary>What the n-th show command printed.</summary>
-    static string Shown(string output, int n) => output.Split("> show")[n + 1].Split("\n> ")[0];
-
     [Fact]
     public void FirstRunPlaysTheOpeningThenTitleAndALaterRunGoesToTitleAt15Seconds()
     {

@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using static Game.Tests.PlayerProcess;
 
 namespace Game.Tests.Jobs;
 
@@ -13,9 +14,6 @@ public class StallTests
     static string Play(int rounds, bool bills = true) => string.Concat(Enumerable.Repeat("wait 6\ntap BalloonLayer/0\n"
         + string.Concat(new[] { "NewGuchi", "NewGuest", "NewFood", "LevelUp" }.Select(p => $"tap PopupLayer/{p}(Clone)/CloseButton\n"))
         + string.Concat(new[] { "Left", "Center", "Right" }.Select(s => $"tap GuestViewManager/GuestSeat{s}/Advice\n" + (bills ? $"tap GuestViewManager/GuestSeat{s}/Bill\n" : ""))), rounds));
-
-    /// <summary>What the n-th show command printed.</summary>
-    static string Shown(string output, int n) => output.Split("> show")[n + 1].Split("\n> ")[0];
 
     /// <summary>The money, read from its digit sprites.</summary>
     static int Money(string shown) => int.Parse(string.Concat(Regex.Matches(shown, @"\[number_(\d)\]").Select(m => m.Groups[1].Value)));

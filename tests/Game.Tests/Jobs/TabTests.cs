@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using static Game.Tests.PlayerProcess;
 
 namespace Game.Tests.Jobs;
 
@@ -7,9 +8,6 @@ public class TabTests
 {
     /// <summary>Pages through the first-run help; its last page closes it and gives foods 1 to 3.</summary>
     static readonly string Help = "wait 1\n" + string.Concat(Enumerable.Repeat("tap Help(Clone)/NextButton\nwait 0.5\n", 5)) + "wait 0.5\n";
-
-    /// <summary>What the n-th show command printed.</summary>
-    static string Shown(string output, int n) => output.Split("> show")[n + 1].Split("\n> ")[0];
 
     /// <summary>A number read from its digit sprites.</summary>
     static int Number(string shown) => int.Parse(string.Concat(Regex.Matches(shown, @"\[number_(\d)\]").Select(m => m.Groups[1].Value)));
