@@ -51,11 +51,10 @@ public static partial class Scenes
     {
         var root = Build.Go(name, parent).Size(PageWidth, PageHeight);
         var snap = root.AddComponent<ScrollRectSnap>();
-        var content = Build.Go("Content", root).Size(PageWidth * HelpPages, PageHeight);
-        ((RectTransform)content.transform).pivot = new Vector2(0, 1);
+        var content = Content(root, PageWidth * HelpPages, PageHeight, new Vector2(0, 1));
         for (int i = 0; i < HelpPages; i++)
-            Build.Img("Page" + (i + 1), content, "help" + (i + 1).ToString("D2")).gameObject.Size(PageWidth, PageHeight).At(PageWidth * i, 0);
-        snap.content = (RectTransform)content.transform;
+            Build.Img("Page" + (i + 1), content.gameObject, "help" + (i + 1).ToString("D2")).gameObject.Size(PageWidth, PageHeight).At(PageWidth * i, 0);
+        snap.content = content;
         snap.horizontal = true;
         snap.vertical = false;
         snap.HorizontalPages = HelpPages;
@@ -146,12 +145,10 @@ public static partial class Scenes
         scrollRect.horizontal = false;
         scrollRect.vertical = true;
         scroll.AddComponent<Ralnebex.Scene.Ending.AutoScroll>().Set("scrollSpeed", 1f);
-        var before = Build.Label("MessageBeforeStill", content).gameObject;
-        before.SetActive(false);
+        var before = Build.Label("MessageBeforeStill", content).Hide().gameObject;
         var frame = Build.Go("StillFrame", content);
         var still = Build.Img("StillImage", frame);
-        var after = Build.Label("MessageAfterStill", content).gameObject;
-        after.SetActive(false);
+        var after = Build.Label("MessageAfterStill", content).Hide().gameObject;
 
         var foregroundContainer = Build.Go("ForegroundContainer", canvas);
         var foreground = Build.Img("Foreground", foregroundContainer, "ending_foreground");

@@ -1,6 +1,5 @@
 // The Main scene (the stall) and the prefabs it uses: the balloon, the popups, the back-key menu,
 // the review window, the reward dialog and fever popups, the coin, the steam and the digit.
-using System;
 using Ralnebex;
 using UnityEngine;
 using UnityEngine.UI;
@@ -174,12 +173,7 @@ public static partial class Scenes
             talk.AddComponent<Image>();
             talk.AddComponent<Button>();
         }
-        foreach (var window in new[] { "GuestWindow", "OyajiWindow" })
-        {
-            var w = Build.Img(window, talk, "window").gameObject;
-            w.AddComponent<CanvasGroup>().alpha = windowAlpha;
-            Build.Label("Text", w);
-        }
+        foreach (var window in new[] { "GuestWindow", "OyajiWindow" }) SpeechWindow(window, talk, "window", windowAlpha);
         return talk;
     }
 

@@ -20,7 +20,6 @@ public static partial class Scenes
     const int FoodsPerGrid = 6;
     const int GuestsPerGrid = 3;
     const float DiaryNodeHeight = 120f;
-    const int SettingHelpPages = 6;
 
     public static GameObject PurchaseTabPrefab => Prefab("PurchaseTab", BuildPurchaseTab);
     public static GameObject FoodTabPrefab => Prefab("FoodTab", BuildFoodTab);
@@ -279,10 +278,11 @@ public static partial class Scenes
         return guest;
     }
 
-    static GameObject SpeechWindow(string name, GameObject parent)
+    /// <summary>A speech window: an image with a CanvasGroup and a "Text".</summary>
+    static GameObject SpeechWindow(string name, GameObject parent, string sprite = null, float alpha = 0)
     {
-        var window = Build.Img(name, parent).gameObject;
-        window.AddComponent<CanvasGroup>().alpha = 0;
+        var window = Build.Img(name, parent, sprite).gameObject;
+        window.AddComponent<CanvasGroup>().alpha = alpha;
         Build.Label("Text", window);
         return window;
     }
@@ -385,13 +385,13 @@ public static partial class Scenes
         var help = Build.Go("SettingHelp").Size(TabPageWidth, 800);
         var scroll = help.AddComponent<PageScrollRect>();
         var pages = help.AddComponent<PageUIController>();
-        var content = Content(help, 620 * SettingHelpPages, 800, new Vector2(0, 1));
+        var content = Content(help, 620 * HelpPages, 800, new Vector2(0, 1));
         var grid = content.gameObject.AddComponent<GridLayoutGroup>();
         grid.cellSize = new Vector2(TabPageWidth, 800);
         grid.spacing = new Vector2(60, 0);
         grid.constraint = GridLayoutGroup.Constraint.FixedRowCount;
         grid.constraintCount = 1;
-        for (int i = 0; i < SettingHelpPages; i++)
+        for (int i = 0; i < HelpPages; i++)
             Build.Img("Page" + (i + 1), content.gameObject, "help" + (i + 1).ToString("D2"));
         scroll.content = content;
         scroll.horizontal = true;
@@ -401,7 +401,7 @@ public static partial class Scenes
         var off = Build.Sprite("indicator_off");
         var indicators = Build.Go("Indicators", help);
         UnityAction[] jumps = { pages.OnClickLeft, pages.OnClickMiddle, pages.OnClickThird, null, null, pages.OnClickRight };
-        var dots = Enumerable.Range(0, SettingHelpPages).Select(i =>
+        var dots = Enumerable.Range(0, HelpPages).Select(i =>
         {
             var dot = Build.Btn("Indicator" + (i + 1), indicators, jumps[i]);
             dot.GetComponent<Image>().sprite = i == 0 ? on : off;
@@ -414,7 +414,7 @@ public static partial class Scenes
                 Build.Btn("RightArrow", help, pages.OnClickRightArrow).gameObject,
             })
             .Set("sprites", new[] { off, on });
-        pages._pageCount = SettingHelpPages;
+        pages._pageCount = HelpPages;
         return help;
     }
 

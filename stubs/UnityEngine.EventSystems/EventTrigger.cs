@@ -11,10 +11,9 @@ namespace UnityEngine.EventSystems
         PointerEnter = 0,
         PointerExit = 1,
         PointerDown = 2,
-        PointerClick = 4,
     }
 
-    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerClickHandler
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData> { }
@@ -22,7 +21,7 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
@@ -35,7 +34,5 @@ namespace UnityEngine.EventSystems
         }
 
         public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
-
-        public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
     }
 }

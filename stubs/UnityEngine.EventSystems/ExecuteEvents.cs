@@ -9,10 +9,9 @@ namespace UnityEngine.EventSystems
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-        /// <summary>Returns whether any component handled the event.</summary>
-        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        public static void Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
-            if (target == null) return false;
+            if (target == null) return;
             var handlers = target.GetComponents<Component>()
                 .Where(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)).Cast<T>().ToList();
             foreach (var handler in handlers)
@@ -20,7 +19,6 @@ namespace UnityEngine.EventSystems
                 try { functor(handler, eventData); }
                 catch (Exception e) { Debug.LogException(e); }
             }
-            return handlers.Count > 0;
         }
     }
 }

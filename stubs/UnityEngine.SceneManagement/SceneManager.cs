@@ -28,11 +28,11 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetSceneAt(int index) { return new Scene(Engine.scenes[index]); }
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        public static void LoadScene(string sceneName)
         {
             // A load that must happen is not held up by the held ones before it: they are dropped.
             Engine.loadQueue.RemoveAll(pending => !pending.operation.allowSceneActivation);
-            LoadSceneAsync(sceneName, mode);
+            LoadSceneAsync(sceneName);
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
@@ -67,8 +67,6 @@ namespace UnityEngine
         public bool allowSceneActivation = true;
 
         public bool isDone { get; private set; }
-
-        public float progress { get { return isDone ? 1f : (allowSceneActivation ? 0f : 0.9f); } }
 
         internal void Complete() { isDone = true; }
     }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.UI.GridLayoutGroup: cells of cellSize with spacing between them. Its
 // object's size follows its active children, as a ContentSizeFitter (preferred size) over the grid
 // does, each frame and whenever a ScrollRect reads its content's size:
-//   FixedColumnCount n: n columns, rows enough for the children (width and height set);
 //   FixedRowCount n: n rows, columns enough for the children (width and height set);
 //   Flexible: as many columns as fit in the current width, rows enough (height set).
 // A size is count * cell + (count - 1) * spacing. There is no padding; children are not moved.
@@ -11,7 +10,7 @@ namespace UnityEngine.UI
 {
     public class GridLayoutGroup : UIBehaviour
     {
-        public enum Constraint { Flexible = 0, FixedColumnCount = 1, FixedRowCount = 2 }
+        public enum Constraint { Flexible = 0, FixedRowCount = 2 }
 
         public Vector2 cellSize { get; set; } = new Vector2(100, 100);
 
@@ -33,11 +32,6 @@ namespace UnityEngine.UI
             int columns, rows;
             switch (constraint)
             {
-                case Constraint.FixedColumnCount:
-                    columns = constraintCount;
-                    rows = (count + columns - 1) / columns;
-                    size.x = Extent(columns, cellSize.x, spacing.x);
-                    break;
                 case Constraint.FixedRowCount:
                     rows = constraintCount;
                     columns = (count + rows - 1) / rows;

@@ -11,7 +11,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class ScrollRect : UIBehaviour, IBeginDragHandler, IEndDragHandler
+    public class ScrollRect : UIBehaviour, IBeginDragHandler
     {
         public RectTransform content { get; set; }
 

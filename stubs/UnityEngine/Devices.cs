@@ -1,6 +1,6 @@
 // Plain stand-ins for what these scripts use of the engine's devices: AudioSource remembers and
-// prints what plays (there is no sound); Animator, Rigidbody2D, the colliders, the Camera and the
-// Canvas keep state only (there is no animation, physics or renderer).
+// prints what plays (there is no sound); the Animator's calls do nothing; Rigidbody2D, the colliders,
+// the Camera and the Canvas keep state only (there is no animation, physics or renderer).
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -14,17 +14,13 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
 
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
             Debug.Log("Audio: play " + (clip != null ? clip.name : "nothing") + (loop ? " (loop)" : ""));
         }
 
         public void Stop()
         {
-            isPlaying = false;
             Debug.Log("Audio: stop " + (clip != null ? clip.name : "nothing"));
         }
 
@@ -35,13 +31,11 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public bool isPlaying { get; private set; }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 
-        public void Play(int stateNameHash, int layer, float normalizedTime) { isPlaying = true; }
+        public void Play(int stateNameHash, int layer, float normalizedTime) { }
 
-        public void StopPlayback() { isPlaying = false; }
+        public void StopPlayback() { }
     }
 
     public class Rigidbody2D : Component
@@ -57,7 +51,7 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        public Transform transform { get; internal set; }
+        public Transform transform { get; }
     }
 
     public class Camera : Behaviour

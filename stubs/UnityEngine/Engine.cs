@@ -14,7 +14,6 @@ namespace UnityEngine
         internal class SceneRef
         {
             public string name;
-            public bool loaded = true;
         }
 
         internal class Routine
@@ -39,7 +38,7 @@ namespace UnityEngine
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Routine> routines = new List<Routine>();
         static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
-        static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+        static readonly List<Object> destroyQueue = new List<Object>();
         internal static readonly List<SceneManagement.AsyncOperationQueueEntry> loadQueue = new List<SceneManagement.AsyncOperationQueueEntry>();
         internal static readonly List<SceneRef> scenes = new List<SceneRef>();
         internal static readonly SceneRef DontDestroyScene = new SceneRef { name = "DontDestroyOnLoad" };
@@ -290,16 +289,16 @@ namespace UnityEngine
 
         // Destruction and scene loads -----------------------------------------------------------
 
-        internal static void ScheduleDestroy(Object obj, float delay = 0)
+        internal static void ScheduleDestroy(Object obj)
         {
-            if (!ReferenceEquals(obj, null)) destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+            if (!ReferenceEquals(obj, null)) destroyQueue.Add(obj);
         }
 
         static void ProcessDestroys()
         {
-            var due = destroyQueue.Where(p => p.Value <= Time.time).ToList();
-            destroyQueue.RemoveAll(p => p.Value <= Time.time);
-            foreach (var p in due) DestroyNow(p.Key);
+            var due = destroyQueue.ToList();
+            destroyQueue.Clear();
+            foreach (var obj in due) DestroyNow(obj);
             objects.RemoveAll(g => g.destroyed);
         }
 
@@ -357,7 +356,6 @@ namespace UnityEngine
             {
                 foreach (var go in LiveObjects().Where(g => g.sceneRef != DontDestroyScene && g.transform.parent == null)) DestroyNow(go);
                 objects.RemoveAll(g => g.destroyed);
-                foreach (var s in scenes) s.loaded = false;
                 scenes.Clear();
                 invokes.RemoveAll(i => !i.owner);
             }
@@ -377,7 +375,6 @@ namespace UnityEngine
         {
             foreach (var go in LiveObjects().Where(g => g.sceneRef == scene && g.transform.parent == null)) DestroyNow(go);
             objects.RemoveAll(g => g.destroyed);
-            scene.loaded = false;
             scenes.Remove(scene);
             if (ActiveSceneRef == scene) ActiveSceneRef = scenes.FirstOrDefault();
         }

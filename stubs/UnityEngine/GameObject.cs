@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -15,8 +14,6 @@ namespace UnityEngine
         [NonSerialized] internal bool activeSelfField = true;
         [NonSerialized] internal Engine.SceneRef sceneRef;
         [NonSerialized] public readonly Transform transform;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, false) { }
 
@@ -29,8 +26,6 @@ namespace UnityEngine
             Engine.Register(this);
             if (!detached) MoveToScene(Engine.CreationSceneRef);
         }
-
-        public GameObject gameObject { get { return this; } }
 
         public Scene scene { get { return new Scene(sceneRef); } }
 
@@ -59,13 +54,11 @@ namespace UnityEngine
             else Engine.DisableTree(this);
         }
 
-        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-
-        public Component AddComponent(Type type)
+        public T AddComponent<T>() where T : Component
         {
-            var c = AddComponentInternal(type);
+            var c = AddComponentInternal(typeof(T));
             if (activeInHierarchy && !IsPrefab) Engine.Wake(c);
-            return c;
+            return (T)c;
         }
 
         internal Component AddComponentInternal(Type type)
@@ -91,7 +84,7 @@ namespace UnityEngine
             if (name.Contains("/"))
             {
                 var first = name.Split('/')[0];
-                foreach (var root in Engine.LiveObjects().Where(g => g.transform.parent == null && g.name == first))
+                foreach (var root in Engine.Roots().Where(g => g.name == first))
                 {
                     var t = root.transform.Find(name.Substring(first.Length + 1));
                     if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
@@ -101,16 +94,12 @@ namespace UnityEngine
             return Engine.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value = null)
         {
             foreach (var c in components.ToList())
                 if (!c.destroyed && c is MonoBehaviour) Engine.CallByName(c, methodName, value);
         }
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Component : Object
     {
@@ -123,8 +112,6 @@ namespace UnityEngine
         public override string name { get { return gameObjectField.name; } set { gameObjectField.name = value; } }
 
         public T GetComponent<T>() { return gameObjectField.GetComponent<T>(); }
-
-        public Component GetComponent(Type type) { return gameObjectField.GetComponent(type); }
 
         public T[] GetComponents<T>() { return gameObjectField.GetComponents<T>(); }
 
@@ -140,8 +127,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public void SendMessage(string methodName, object value = null) { gameObjectField.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -168,8 +153,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
-
-        public void CancelInvoke() { Engine.CancelInvokes(this, null); }
 
         public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
 

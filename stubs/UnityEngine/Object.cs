@@ -17,10 +17,6 @@ namespace UnityEngine
 
         public virtual string name { get { return _name; } set { _name = value; } }
 
-        public int GetInstanceID() { return _id; }
-
-        public override string ToString() { return name + " (" + GetType().Name + ")"; }
-
         public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
         public override int GetHashCode() { return _id; }
 
@@ -38,8 +34,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Engine.ScheduleDestroy(obj); }
 
-        public static void Destroy(Object obj, float t) { Engine.ScheduleDestroy(obj, t); }
-
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -51,29 +45,13 @@ namespace UnityEngine
             return Engine.LiveObjects().SelectMany(g => g.components).FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         }
 
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+        public static T Instantiate<T>(T original, Transform parent = null, bool worldPositionStays = false) where T : Object { return (T)Clone(original, parent, null); }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null, null); }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, null, null); }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, null, null); }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, position, rotation); }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, position, rotation); }
-
-        public static Object Instantiate(Object original) { return Clone(original, null, null, null); }
-
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, null, null); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, position, rotation); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, position, rotation); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object { return (T)Clone(original, parent, position); }
 
         // Deep clone of the original's GameObject tree: new components run their field initializers,
         // then serialized fields are copied with every reference into the tree pointed at the copy.
-        static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
+        static Object Clone(Object original, Transform parent, Vector3? position)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var srcRoot = original as GameObject ?? (original as Component)?.gameObject;
@@ -104,7 +82,7 @@ namespace UnityEngine
             made.Add(copy);
             map[src] = copy;
             map[src.transform] = copy.transform;
-            CopyFields(src.transform, copy.transform, map, true);
+            CopyFields(src.transform, copy.transform, map);
             foreach (var c in src.components)
             {
                 if (c is Transform) continue;
@@ -127,7 +105,7 @@ namespace UnityEngine
                 }
         }
 
-        static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map, bool transformOnly = false)
+        static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
         {
             foreach (var f in SerializedFields(src.GetType()))
                 f.SetValue(dst, Remap(f.GetValue(src), map));

@@ -66,7 +66,7 @@ namespace UnityEngine
         public static void LogException(Exception exception) { Output.WriteLine("EXCEPTION: " + exception); }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable }
 
     public static class Application
     {
@@ -120,8 +120,5 @@ namespace UnityEngine
 
         /// <summary>An int from min to max - 1 (max when min == max).</summary>
         public static int Range(int min, int max) { return min >= max ? min : random.Next(min, max); }
-
-        /// <summary>A float from min to max, both included.</summary>
-        public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
     }
 }

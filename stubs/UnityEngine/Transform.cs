@@ -14,9 +14,8 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
         internal Vector3 localPositionField;
         internal Vector3 localScaleField = Vector3.one;
-        internal Vector3 eulerAnglesField;
 
-        public Transform parent { get { return parentField; } set { SetParent(value); } }
+        public Transform parent { get { return parentField; } }
 
         public Transform root { get { return parentField == null ? this : parentField.root; } }
 
@@ -59,9 +58,8 @@ namespace UnityEngine
             }
         }
 
-        public void Rotate(float x, float y, float z) { eulerAnglesField += new Vector3(x, y, z); }
-
-        public void SetParent(Transform p) { SetParent(p, true); }
+        /// <summary>Nothing is drawn, so the rotation is not kept.</summary>
+        public void Rotate(float x, float y, float z) { }
 
         public void SetParent(Transform p, bool worldPositionStays)
         {

@@ -192,7 +192,7 @@ public class iTween : MonoBehaviour
     {
         if (!args.Contains(callbackType)) return;
         var target = args[callbackType + "target"] as GameObject ?? gameObject;
-        target.SendMessage((string)args[callbackType], args[callbackType + "params"], SendMessageOptions.DontRequireReceiver);
+        target.SendMessage((string)args[callbackType], args[callbackType + "params"]);
     }
 
     void Dispose()
