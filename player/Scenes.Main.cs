@@ -190,15 +190,18 @@ public static partial class Scenes
 
     static GameObject BuildBalloon()
     {
-        var root = Build.Img("Balloon", null, "balloon").gameObject.Size(160, 100);
+        var image = Build.Img("Balloon", null, "balloon");
+        image.raycastTarget = false;
+        var root = image.gameObject.Size(160, 100);
         root.AddComponent<CanvasGroup>();
         root.AddComponent<Rigidbody2D>();
         root.AddComponent<PolygonCollider2D>();
         var text = Build.Label("Text", root);
-        Build.Go("Zone", root);
+        text.raycastTarget = false;
+        Build.Go("Zone", root).AddComponent<InvisibleGraphic>();
         root.AddComponent<Balloon>()
             .Set("text", text)
-            .Set("image", root.GetComponent<Image>());
+            .Set("image", image);
         return root;
     }
 

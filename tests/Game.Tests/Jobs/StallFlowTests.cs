@@ -36,7 +36,7 @@ public class StallFlowTests
     {
         // All characters complete but guest 0, seated with its last complaint (34) afloat.
         var p = Prepared("tap Canvas/ReleaseAllFlagsBeforeEnding");
-        var output = p.Run("wait 1\ntap BalloonLayer/0\nwait 3\ntap PopupLayer/0/CloseButton\nwait 3\n"
+        var output = p.Run("wait 1\ntap BalloonLayer/0/Zone\nwait 3\ntap PopupLayer/0/CloseButton\nwait 3\n"
             + "show GuestViewManager/GuestSeatCenter\ntap GuestViewManager/GuestSeatCenter/Advice\nwait 2\n"
             + "show Canvas/Money\nshow EndingCanvas\ntap EndingCanvas/ReturnButton\nwait 2\nshow EndingCanvas\n"
             + "tap EndingCanvas/ReturnButton\nwait 2\nshow Canvas\n", "Main");
@@ -50,7 +50,7 @@ public class StallFlowTests
 
         // Guest 5 has no advice lines: it pays and leaves at once, and its ending plays.
         p = Prepared(Guest5);
-        output = p.Run("wait 1\ntap BalloonLayer/0\nwait 3\ntap PopupLayer/0/CloseButton\nwait 3\nshow GuestViewManager\nshow EndingCanvas\n", "Main");
+        output = p.Run("wait 1\ntap BalloonLayer/0/Zone\nwait 3\ntap PopupLayer/0/CloseButton\nwait 3\nshow GuestViewManager\nshow EndingCanvas\n", "Main");
         Assert.Contains("GuestSeatCenter [ch1_06_01] alpha=0\n", Blocks(output, "show GuestViewManager")[0]);
         Assert.DoesNotContain("Advice", output);
         Assert.Contains("MessageBeforeStill \"Ending 6 before\"", Blocks(output, "show EndingCanvas")[0]);
@@ -103,7 +103,7 @@ public class StallFlowTests
             + "tap Canvas/RewardButton\nshow PopupLayer\ntap PopupLayer/RewardPopup(Clone)/NoButton\nshow PopupLayer\n"
             + "tap Canvas/DebugButton\nwait 300\nshow Canvas/RewardButton\nwait 121\nshow Canvas/RewardButton\nwait 180\n"
             + "tap Canvas/DebugButton\nshow Canvas/RewardButton\ntap Canvas/RewardButton\ntap PopupLayer/RewardPopup(Clone)/YesButton\n"
-            + "show FeverLayer\nshow BalloonLayer\nwait 2.5\nshow FeverLayer\nshow Canvas/Money\ntap BalloonLayer/49\nwait 3\nshow BalloonLayer\n",
+            + "show FeverLayer\nshow BalloonLayer\nwait 2.5\nshow FeverLayer\nshow Canvas/Money\ntap BalloonLayer/49/Zone\nwait 3\nshow BalloonLayer\n",
             "--development", "Main");
         var button = Blocks(output, "show Canvas/RewardButton");
         Assert.StartsWith("RewardButton alpha=0\n", button[0]);  // 29 s

@@ -11,7 +11,7 @@ public class StallTests
 
     /// <summary>Rounds of 6 s (a caught balloon is gone by the next): a tap on a balloon, every popup closed,
     /// the advice talks and (if bills) the bills tapped.</summary>
-    static string Play(int rounds, bool bills = true) => string.Concat(Enumerable.Repeat("wait 6\ntap BalloonLayer/0\n"
+    static string Play(int rounds, bool bills = true) => string.Concat(Enumerable.Repeat("wait 6\ntap BalloonLayer/0/Zone\n"
         + string.Concat(new[] { "NewGuchi", "NewGuest", "NewFood", "LevelUp" }.Select(p => $"tap PopupLayer/{p}(Clone)/CloseButton\n"))
         + string.Concat(new[] { "Left", "Center", "Right" }.Select(s => $"tap GuestViewManager/GuestSeat{s}/Advice\n" + (bills ? $"tap GuestViewManager/GuestSeat{s}/Bill\n" : ""))), rounds));
 
@@ -55,7 +55,7 @@ public class StallTests
     [Fact]
     public void BalloonsRiseOnTimeAndACatchChargesAndCounts()
     {
-        var output = new PlayerProcess().Run(Help + "wait 19.5\nshow BalloonLayer\nwait 1\nshow BalloonLayer\ntap BalloonLayer/0\n"
+        var output = new PlayerProcess().Run(Help + "wait 19.5\nshow BalloonLayer\nwait 1\nshow BalloonLayer\ntap BalloonLayer/0/Zone\n"
             + "tap PopupLayer/NewGuest(Clone)/CloseButton\nwait 1\ntap PopupLayer/NewGuest(Clone)/CloseButton\nwait 1\nshow PopupLayer\n"
             + "wait 24\nshow BalloonLayer\nwait 1\nshow BalloonLayer\ntap Canvas/DebugButton\n" + Play(600), "--development", "Main");
         var first = Regex.Match(output, @"Guest::Init guestId=(\d)\n愚痴排出予定数:(\d+)");

@@ -64,7 +64,7 @@ public class TabTests
         var p = new PlayerProcess();
         p.Run("wait 0.1\ntap Canvas/ReleaseAllFlagsBeforeEnding\n", "Debug");
         // Guest 0 completes: its ending, then the last one, and back to Title.
-        p.Run("wait 2\ntap Review(Clone)/NeverButton\ntap BalloonLayer/0\nwait 3\ntap PopupLayer/NewGuchi(Clone)/CloseButton\nwait 3\n"
+        p.Run("wait 2\ntap Review(Clone)/NeverButton\ntap BalloonLayer/0/Zone\nwait 3\ntap PopupLayer/NewGuchi(Clone)/CloseButton\nwait 3\n"
             + "tap GuestViewManager/GuestSeatCenter/Advice\nwait 5\ntap EndingCanvas/ReturnButton\nwait 5\ntap EndingCanvas/ReturnButton\nwait 3\n", "Main");
         var output = p.Run($"wait 0.5\ntap Canvas/TabBar/GuestButton\nwait 0.5\nshow {tab}/Background/Guests/Content/0\n"
             + $"tap {tab}/Background/Guests/Content/0/0\nwait 0.5\nshow {tab}/DetailView\ntap {tab}/DetailView/EndingButton\nwait 3\nshow EndingCanvas\n"

@@ -67,7 +67,7 @@ public class EngineRuleTests
         for (int s = 0; s < 120 && Layer("BalloonLayer").childCount == 0; s++) Program.Wait(1);
         var balloon = Program.Find("BalloonLayer/0").GetComponent<Balloon>();
         var start = balloon.transform.localPosition;
-        Program.Run("tap BalloonLayer/0");
+        Program.Run("tap BalloonLayer/0/Zone");
 
         float top = start.y;
         Vector3? fadeFrom = null, last = null;

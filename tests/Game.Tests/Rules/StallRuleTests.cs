@@ -5,6 +5,7 @@ using Ralnebex.Json.Entity;
 using Ralnebex.SaveData;
 using Ralnebex.SaveData.Entity;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 using SavedGuchi = Ralnebex.SaveData.Entity.Guchi;
@@ -163,7 +164,7 @@ public class StallRuleTests
     }
 
     [Fact]
-    public void ABalloonLeftTwelveHoursSpoilsThenPaysTenAndCountsNoCatchButAnExitTalkOneNeverSpoils()
+    public void ABalloonLeftTwelveHoursSpoilsThenATapPaysTenOnceAndCountsNoCatchButAnExitTalkOneNeverSpoilsNorCatches()
     {
         var save = StartMain();
         var guest = Seat(1, new GuestSeta { Id = 0 });
@@ -174,19 +175,22 @@ public class StallRuleTests
         balloon.UpdateBalloon(0);
         Assert.Equal("", text.text);
         Assert.Equal("balloonxx", balloon.GetComponent<Image>().sprite.name);
-        Assert.False(balloon.GetComponent<PolygonCollider2D>().enabled);
 
-        balloon.TouchBalloon();
+        var zone = balloon.transform.Find("Zone").gameObject;
+        PointerInput.Tap(zone);
+        PointerInput.Tap(zone);  // a caught balloon is caught once
         Assert.Equal(10, guest.GetCharge());
         Assert.Equal(1, guest.GetGuestSeta().Collection);
         Assert.Equal(0, save.Guests[0].catchedCount);
         Assert.False(save.Guchies[0].ContainsKey(1));
         Assert.Equal(0, GameObject.Find("PopupLayer").transform.childCount);
 
-        Seat(0, new GuestSeta { Id = 3 });
+        var exitGuest = Seat(0, new GuestSeta { Id = 3 });
         var exitTalk = RestoredBalloon(3, 23, GameDef.SPOIL_TIME + 100);
         exitTalk.UpdateBalloon(0);
         Assert.Equal("Guest 3 complaint 23", exitTalk.transform.Find("Text").GetComponent<Text>().text);
+        PointerInput.Tap(exitTalk.transform.Find("Zone").gameObject);
+        Assert.Equal(0, exitGuest.GetCharge());
     }
 
     [Fact]
