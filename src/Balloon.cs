@@ -85,8 +85,8 @@ public class Balloon : MonoBehaviour, IPointerEnterHandler, IPointerDownHandler
         // 表示されたままにして（または放置して）、１２時間過ぎるとスポイル愚痴に！
         if (TotalTime >= 43200f)
         {
-            // Once spoiled, a balloon stops counting time and moving, and its collider is off, so
-            // it can't be tapped until it is restored.
+            // Once spoiled, a balloon stops counting time and moving, and its collider (its
+            // physics) is off; its Zone still takes the tap that pays for it.
             if (!_isSpoil && !IsExitEventGuchi)
             {
                 // スポイル愚痴の初期設定
