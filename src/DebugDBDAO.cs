@@ -31,9 +31,11 @@ public class DebugDBDAO : MonoBehaviour
         Dictionary<int, Ralnebex.Json.Entity.Food> foods = SingletonMonoBehaviour<JsonManager>.Instance.Foods;
         foreach (KeyValuePair<int, Ralnebex.Json.Entity.Food> item in foods)
         {
-            // Adds every food ID without checking membership, so calling this twice can leave
-            // duplicate IDs if ReleasedFoodIds is a plain list.
-            saveManager.ReleasedFoodIds.Add(item.Key);
+            // Adds each food ID once, so calling this twice leaves no duplicates.
+            if (!saveManager.ReleasedFoodIds.Contains(item.Key))
+            {
+                saveManager.ReleasedFoodIds.Add(item.Key);
+            }
         }
     }
 
@@ -165,9 +167,8 @@ public class DebugDBDAO : MonoBehaviour
     {
         SaveManager saveManager = SingletonMonoBehaviour<SaveManager>.Instance;
         saveManager.ServedFoodIds.Clear();
-        // The caller's list itself becomes ServedFoodIds, so later changes to that list show up in
-        // the save state.
-        saveManager.ServedFoodIds = foodIds;
+        // A copy of the caller's list becomes ServedFoodIds, so the next Clear leaves the caller's list alone.
+        saveManager.ServedFoodIds = new List<int>(foodIds);
         // Refills the served food for its full duration, 10800 seconds.
         saveManager.ServedFoodsAvailableTime = GameDef.ODEN_MAX;
     }
@@ -207,6 +208,7 @@ public class DebugDBDAO : MonoBehaviour
         saveManager.SeatGuestIds = new List<int>();
         saveManager.DeleteBalloons();
         saveManager.ResetSeat();
+        PlayerPrefs.DeleteKey(SaveKey.PREF_KEY_SEAT_GUEST_SEATS);
     }
 
     /// <summary>

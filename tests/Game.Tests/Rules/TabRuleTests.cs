@@ -188,6 +188,27 @@ public class TabRuleTests
     }
 
     [Fact]
+    public void DebugSetUpsReleaseEachFoodOnceLeaveTheFavouritesInTheMasterDataAndDropAnEarlierSetUpsSeat()
+    {
+        var data = InProcess.NewDataPath();
+        InProcess.Start("Help", data);
+        SaveManager.Instance.Save(false);
+        InProcess.Start("Debug", data);
+        InProcess.Frames(1);
+        var favourites = JsonManager.Instance.Characters[1].favorite_food_ids.ToList();
+        Program.Run("choose Canvas/CharaDropdown 1");
+        Program.Run("tap Canvas/ReleaseCharacterFlag");
+        Program.Run("tap Canvas/ReleaseCharacterFlag");
+        var save = SaveManager.Instance;
+        Assert.Equal(JsonManager.Instance.Foods.Keys.Order(), save.ReleasedFoodIds.Order());
+        Assert.NotEmpty(favourites);
+        Assert.Equal(favourites, save.ServedFoodIds);
+
+        Program.Run("tap Canvas/TwoExitEventDebugButton");
+        Assert.Equal(new int?[] { 7, null, 8 }, save.GetSaveSeatGuests().Select(s => s?.Id));
+    }
+
+    [Fact]
     public void DebugThreeEndingsSeatsGuestsAtLevel3EachWithItsNextComplaintAsABalloon()
     {
         InProcess.Start("Debug", InProcess.NewDataPath());
