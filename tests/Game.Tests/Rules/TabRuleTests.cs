@@ -163,14 +163,19 @@ public class TabRuleTests
         Assert.Null(At(layer + "DownArrow"));
     }
 
-    [Fact]
-    public void DebugUnlockOnASavedGameUnlocksTheDependencyAsConsultedOnlyWhenAsked()
+    static void StartDebugOnASavedGame()
     {
         var data = InProcess.NewDataPath();
         InProcess.Start("Help", data);
         SaveManager.Instance.Save(false);
         InProcess.Start("Debug", data);
         InProcess.Frames(1);
+    }
+
+    [Fact]
+    public void DebugUnlockOnASavedGameUnlocksTheDependencyAsConsultedOnlyWhenAsked()
+    {
+        StartDebugOnASavedGame();
         Program.Run("choose Canvas/CharaDropdown 7");
         Program.Run("tap Canvas/ReleaseCharacterFlag");
         var save = SaveManager.Instance;
@@ -190,11 +195,7 @@ public class TabRuleTests
     [Fact]
     public void DebugSetUpsReleaseEachFoodOnceLeaveTheFavouritesInTheMasterDataAndDropAnEarlierSetUpsSeat()
     {
-        var data = InProcess.NewDataPath();
-        InProcess.Start("Help", data);
-        SaveManager.Instance.Save(false);
-        InProcess.Start("Debug", data);
-        InProcess.Frames(1);
+        StartDebugOnASavedGame();
         var favourites = JsonManager.Instance.Characters[1].favorite_food_ids.ToList();
         Program.Run("choose Canvas/CharaDropdown 1");
         Program.Run("tap Canvas/ReleaseCharacterFlag");
