@@ -265,7 +265,8 @@ public class Balloon : MonoBehaviour, IPointerEnterHandler, IPointerDownHandler
     private IEnumerator Stop()
     {
         yield return new WaitForSeconds(Random.Range(15, 30) / 10f);
-        _status = Status.STOPING;
+        // A balloon caught meanwhile keeps its status.
+        if (_status == Status.MOVING) _status = Status.STOPING;
         Invoke("changeMoveStatus", Random.Range(10, 20) / 10f);
     }
 
@@ -352,6 +353,8 @@ public class Balloon : MonoBehaviour, IPointerEnterHandler, IPointerDownHandler
 
     public void TouchBalloon()
     {
+        // A balloon already caught is not caught again, e.g. by the enter and down of one touch.
+        if (_status == Status.TOUCHED || _status == Status.FADEOUTING) return;
         // Every tap resets GameManager.GuchiDuration.
         GameManager.GuchiDuration = 0f;
         // Regist must run before Catched, because Catched reads the save entry that Regist creates

@@ -18,13 +18,13 @@ public class FeverMoneyPopup : MonoBehaviour
         var moneyText = gameObject.transform.Find("Text")
             .GetComponent<Text>();
         moneyText.text = "    " + string.Format(rewardMoneyText, _money);
-        // The coins are granted 1.5 seconds after the popup opens, and then the popup removes
+        // The shown coins are granted 1.5 seconds after the popup opens, and then the popup removes
         // itself; AddTo cancels the timer if the popup is destroyed first.
         Observable
             .Timer(TimeSpan.FromSeconds(INCENTIVE_MONEY_END_TIME))
             .Subscribe(_ =>
             {
-				Ralnebex.SaveData.SaveManager.Instance.Money += 500;
+				Ralnebex.SaveData.SaveManager.Instance.Money += _money;
                 Debug.Log("------------------------++++++++++++++++"+_money);
                 GameObject.Find("CoinFlyManager").GetComponent<CoinFlyManager>().StartAnima();
 

@@ -604,7 +604,13 @@ public class Guest : MonoBehaviour
 
             // 除外後の愚痴の取得
             if (guchiRules.Count() == 0)
-            { return; }
+            {
+                // No complaint to show: the balloon and its energy and pop are taken back.
+                Destroy(instance);
+                this._guestSeat.Energy++;
+                this._guestSeat.Pop--;
+                return;
+            }
         }
 
         // 愚痴を抽選
@@ -929,7 +935,7 @@ public class Guest : MonoBehaviour
 
     /// <summary>会話の生存時間をremoveする</summary>
     public void RemoveIncomingConversation() {
-        if (this.conversationObjects[0].activeInHierarchy) {
+        if (this.conversationObjects[1].activeInHierarchy) {
             CancelInvoke("RemoveConversation");
             this.RemoveConversation();
         }

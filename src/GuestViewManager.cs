@@ -78,15 +78,14 @@ public class GuestViewManager : MonoBehaviour
 				var save = SingletonMonoBehaviour<SaveManager>.Instance;
 				save.GuestApperCountup += deltaTime;
 				// One arrival per 10 seconds of accumulated time, and at most one per seat in a
-				// single call, so a large restored deltaTime can fill every free seat at once. The
-				// threshold is divided by DebugSpeed but the subtraction is not, so with
-				// DebugSpeed 2 a 6-second total triggers at 5 and leaves -4.
+				// single call, so a large restored deltaTime can fill every free seat at once. Both
+				// the threshold and the subtraction are divided by DebugSpeed.
 				for (var i = 0; save.GuestApperCountup >= 10f/GameManager.DebugSpeed && i < this._guests.Count(); i++)
 				{
 					var result = this.UpdateGuestSeat(isRestore, restoreServedFoodsAvailableTime);
 					if (result)
 					{
-						save.GuestApperCountup -= 10f;
+						save.GuestApperCountup -= 10f/GameManager.DebugSpeed;
 					}
 					else
 					{

@@ -36,6 +36,10 @@ public class LocalNotification : MonoBehaviour
 		notification2.applicationIconBadgeNumber = 1;
 		UnityEngine.iOS.NotificationServices.ScheduleLocalNotification (notification2);
 		#endif
+		// The Java object exists on Android alone.
+		if (Application.platform != RuntimePlatform.Android) {
+			return;
+		}
 		using (AndroidJavaObject obj = new AndroidJavaObject("jp.co.pririmex.ralnebex3.localnotification.LocalNotification",new object[]{})) {
 			obj.Call("addLocalNotification",new object[]{
 				mes,
@@ -55,6 +59,10 @@ public class LocalNotification : MonoBehaviour
 		UnityEngine.iOS.NotificationServices.CancelAllLocalNotifications ();
 		UnityEngine.iOS.NotificationServices.ClearLocalNotifications ();
 		#endif
+		// The Java object exists on Android alone.
+		if (Application.platform != RuntimePlatform.Android) {
+			return;
+		}
 		using (AndroidJavaObject obj = new AndroidJavaObject("jp.co.pririmex.ralnebex3.localnotification.LocalNotification",new object[]{})) {
 			obj.Call("cancelLocalNotification",new object[]{0});
 			obj.Call("cancelLocalNotification",new object[]{1});

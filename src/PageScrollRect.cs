@@ -50,6 +50,8 @@ public class PageScrollRect : ScrollRect
                 PageIndex = PageIndex + ((int)Mathf.Sign(eventData.delta.x));
             }
         }
+        // A drag past the first or last page stays on that page.
+        PageIndex = Mathf.Clamp(PageIndex, -PageUIController.PageCount + 1, 0);
 
         movePages();
 

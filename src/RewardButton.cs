@@ -92,7 +92,7 @@ public class RewardButton : MonoBehaviour
         _isVisible = true;
         _isFirstView = false;
         // Restarts the current animator state from normalized time 0 on layer 0.
-        _animator.Play(_animator.GetCurrentAnimatorStateInfo(0).GetHashCode(), 0, 0f);
+        _animator.Play(_animator.GetCurrentAnimatorStateInfo(0).fullPathHash, 0, 0f);
         gameObject.GetComponent<CanvasGroup>().alpha = 1;
 
         gameObject.GetComponent<Button>().enabled = true;
@@ -102,7 +102,7 @@ public class RewardButton : MonoBehaviour
     {
         _totalTime = 0f;
         _totalViewTime = 0.0f;
-        _animator.Play(_animator.GetCurrentAnimatorStateInfo(0).GetHashCode(), 0, 0f);
+        _animator.Play(_animator.GetCurrentAnimatorStateInfo(0).fullPathHash, 0, 0f);
         gameObject.GetComponent<CanvasGroup>().alpha = 1;
         
 

@@ -42,7 +42,7 @@ public class RewardPopup : MonoBehaviour
     void Start()
     {
         _googleAdsMob = SingletonMonoBehaviour<GoogleAdsMob>.Instance;
-        if (m_Instance)
+        if (!m_Instance)
         {
             m_Instance = this;
         }
@@ -87,11 +87,11 @@ public class RewardPopup : MonoBehaviour
     }
 
     /// <summary>
-    /// Grants the incentive before polling starts.
+    /// Plays the reward video; Update grants the incentive once it was watched.
     /// </summary>
     public void ShowReward()
     {
-        OnCompleteRewardVideo();
+        _googleAdsMob.ShowRewardedVideo();
         isStarted = true;
     }
 

@@ -15,6 +15,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 
 	protected override void Awake ()
 	{
+		base.Awake();
 		// SaveManager.Instance must already exist when this Awake runs.
 		_save = SaveManager.Instance;
 		_sourceBgm = gameObject.AddComponent<AudioSource>();

@@ -30,6 +30,8 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { runtime.Add(call); }
 
+        public void RemoveListener(UnityAction call) { runtime.RemoveAll(d => d.Equals(call)); }
+
         /// <summary>The host's wiring of a listener, as the inspector does (kept by Instantiate).</summary>
         public void AddPersistentListener(UnityAction call) { persistent.Add(call); }
 

@@ -27,7 +27,10 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip shot) { Debug.Log("Audio: sound " + (shot != null ? shot.name : "nothing")); }
     }
 
-    public struct AnimatorStateInfo { }
+    public struct AnimatorStateInfo
+    {
+        public int fullPathHash;
+    }
 
     public class Animator : Behaviour
     {

@@ -68,6 +68,8 @@ namespace UnityEngine
 
     public enum NetworkReachability { NotReachable }
 
+    public enum RuntimePlatform { Android }
+
     public static class Application
     {
         /// <summary>The environment variable that sets persistentDataPath's folder.</summary>
@@ -78,6 +80,9 @@ namespace UnityEngine
         public static string version { get { return "1.0"; } }
 
         public static string productName { get { return "Oden"; } }
+
+        /// <summary>The player stands in for an Android device (it has the back key).</summary>
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
 

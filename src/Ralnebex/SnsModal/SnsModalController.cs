@@ -49,6 +49,9 @@ namespace Ralnebex.SnsModal
         public void OnClickClose()
         {
             SoundManager.Instance.PlaySE(SoundManager.SE.Back);
+            // The screenshot's sprite and texture go with the modal.
+            Destroy(_shotImage.sprite);
+            Destroy(_shotTex);
             Destroy(gameObject);
         }
 

@@ -119,8 +119,8 @@ public class StallFlowTests
         Assert.Equal("FeverLayer\n", fever[1]);
         if (fever[0].Contains("FeverMoneyPopup"))
         {
-            Assert.Contains("Text \"    Got ", fever[0]);
-            Assert.Contains("Money\n  Digit(Clone) [number_5]\n  Digit(Clone) [number_0]\n  Digit(Clone) [number_0]\n", output);
+            Assert.Contains("Text \"    Got 330 coins!\"", fever[0]); // ten times the served foods' 33
+            Assert.Contains("Money\n  Digit(Clone) [number_3]\n  Digit(Clone) [number_3]\n  Digit(Clone) [number_0]\n", output);
             Assert.Contains("Audio: sound se_Coin", output);
         }
         else

@@ -38,6 +38,10 @@ public class EngineRuleTests
         Assert.Single(Engine.Roots(), r => r.name == "StaticSystem(Clone)");
         Assert.DoesNotContain(Engine.Roots(), r => r.name == "StaticPrefab");
         Assert.Same(system, SaveManager.Instance.gameObject);
+
+        var second = new GameObject("Sound").AddComponent<SoundManager>();
+        InProcess.Frames(1);
+        Assert.True(second == null); // a second sound manager removes itself
     }
 
     [Fact]

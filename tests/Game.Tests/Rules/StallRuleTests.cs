@@ -194,6 +194,34 @@ public class StallRuleTests
     }
 
     [Fact]
+    public void TheEnterAndDownOfOneTouchCatchABalloonOnce()
+    {
+        var save = StartMain();
+        var guest = Seat(1, new GuestSeta { Id = 0 });
+        var balloon = RestoredBalloon(0, 1, 0);
+        Log(() =>
+        {
+            balloon.OnPointerEnter(new PointerEventData());
+            balloon.OnPointerDown(new PointerEventData());
+        });
+        Assert.Equal(33, guest.GetCharge());
+        Assert.Equal(1, save.Guchies[0][1].catchedCount);
+    }
+
+    [Fact]
+    public void TheMoneyFeverGrantsTheCoinsItShowsTenTimesTheServedPrice()
+    {
+        var save = StartMain(); // foods 1 to 3 served: 10 + 11 + 12
+        var money = save.Money;
+        var prefab = GameObject.Find("CYReceiver").GetComponent<CYReceiver>()._feverMoneyPopupPrefab;
+        var popup = Object.Instantiate(prefab, GameObject.Find("FeverLayer").transform);
+        Program.Wait(1);
+        Assert.Equal("    Got 330 coins!", popup.transform.Find("Text").GetComponent<Text>().text);
+        Program.Wait(1);
+        Assert.Equal(money + 330, save.Money);
+    }
+
+    [Fact]
     public void MoneyReleasesEachFoodItReachesOnceAndTheirPopupsShowOneAtATime()
     {
         var save = StartMain();

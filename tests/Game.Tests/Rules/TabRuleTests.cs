@@ -70,6 +70,43 @@ public class TabRuleTests
     }
 
     [Fact]
+    public void ShopAndGuestBookGridsGetAPageEachWhenTheLastIsPartFull()
+    {
+        StartMain(_ => { });
+        JsonManager.Instance.Foods.Remove(12); // 11 foods at 6 a grid
+        JsonManager.Instance.Characters.Remove(8); // 8 guests at 3 a grid
+        OpenTab("PurchaseButton");
+        Assert.Equal(2, At(Shop + "Foods").GetComponent<ScrollRectSnap>().HorizontalPages);
+        Program.Run("back");
+        Program.Wait(1);
+        OpenTab("GuestButton");
+        Assert.Equal(3, At(Book + "Background/Guests").GetComponent<ScrollRectSnap>().HorizontalPages);
+    }
+
+    [Theory]
+    [InlineData("GuestButton", "Show interstitial")]
+    [InlineData("FoodButton", "Show interstitial")]
+    [InlineData("DiaryButton", "Show interstitial")]
+    [InlineData("SettingButton", "Show Banner")]
+    public void ABackKeyPressedAgainDuringTheSlideOutClosesTheTabOnce(string button, string closed)
+    {
+        StartMain(_ => { });
+        OpenTab(button);
+        var output = Debug.Output;
+        var log = new StringWriter();
+        Debug.Output = log;
+        try
+        {
+            Program.Run("back");
+            Program.Wait(0.1f);
+            Program.Run("back");
+            Program.Wait(1);
+        }
+        finally { Debug.Output = output; }
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), closed));
+    }
+
+    [Fact]
     public void GuestBookOrdersByListOrderLocksUnmetGuestsAndShowsTheLevelGaugeAndNewUntilOpened()
     {
         StartMain(save =>
@@ -190,6 +227,10 @@ public class TabRuleTests
         Assert.True(save.Guests[6].isCompleted);
         Assert.Equal(5, save.Guchies[6].Count);
         Assert.False(save.Guests[7].isCompleted);
+
+        Program.Run("tap Canvas/ReleaseCharacterFlag"); // again, the dependency already saved
+        Assert.True(save.Guests[6].isCompleted);
+        Assert.Equal(PopLevel.LV4, save.Guests[7].GetRegularLevel());
     }
 
     [Fact]
@@ -270,6 +311,9 @@ public class TabRuleTests
         Program.Wait(0.5f);
         const string help = "TopCanvas/TabLayer/SettingHelp(Clone)";
         var scroll = At(help).GetComponent<PageScrollRect>(); // pages 620 apart
+        Drag(scroll, 40, 30); // outward on the first page
+        Assert.Equal(0, scroll.PageIndex);
+        Assert.True(scroll.CanMove);
         Drag(scroll, -100, -30);
         Assert.Equal(-1, scroll.PageIndex);
         Assert.Equal(-620f, scroll.content.anchoredPosition.x, 1f);

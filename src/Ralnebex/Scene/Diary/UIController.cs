@@ -257,6 +257,7 @@ namespace Ralnebex.Scene.Diary
             SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SoundManager.SE.Back);
             tabCanvasChild.OnFadeout();
             layer1.SetActive(false);
+            titleSlider.OnSlideOut.RemoveListener(UnloadScene);
             titleSlider.OnSlideOut.AddListener(UnloadScene);
             titleSlider.SlideOut();
         }

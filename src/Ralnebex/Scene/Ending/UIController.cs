@@ -69,7 +69,8 @@ namespace Ralnebex.Scene.Ending
 
         private void Update()
         {
-            if (Utility.IsDownBackKey())
+            // Once the return has begun (the mask takes input), the back key does nothing more.
+            if (Utility.IsDownBackKey() && !transitionMask.GetComponent<Image>().raycastTarget)
             {
                 OnClickReturn();
             }

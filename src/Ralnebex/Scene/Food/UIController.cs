@@ -35,6 +35,7 @@ namespace Ralnebex.Scene.Food
             tabCanvasChild.OnFadeout();
             layer1.SetActive(false);
             // Destroying waits for the slide-out to finish so the animation is not cut short.
+            titleSlider.OnSlideOut.RemoveListener(OnCompleteHandler);
             titleSlider.OnSlideOut.AddListener(OnCompleteHandler);
             titleSlider.SlideOut();
         }

@@ -51,9 +51,8 @@ namespace Ralnebex.Scene.Guest
             // overflow for values far apart.
             guestsSortedList.Sort((a, b) => a.Value - b.Value);
 
-            // Integer division happens before Ceil, so 10 guests at 4 per page gives 2 pages while
-            // 3 grids are built.
-            _scroll.HorizontalPages = (int)Mathf.Ceil(characters.Count / gridButtonLimit);
+            // One page per grid built: 10 guests at 4 per page give 3 pages.
+            _scroll.HorizontalPages = (int)Mathf.Ceil(characters.Count / (float)gridButtonLimit);
 
             // Create pages, fill with buttons
             Transform pageTf = null;

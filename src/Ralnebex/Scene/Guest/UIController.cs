@@ -48,8 +48,8 @@ namespace Ralnebex.Scene.Guest
 
             tabCanvasChild.OnFadeout();
             background.SetActive(false);
-            // The listener is added on every back press, so repeated presses register
-            // OnCompleteHandler more than once.
+            // A repeated back press during the slide-out registers OnCompleteHandler only once.
+            titleSlider.OnSlideOut.RemoveListener(OnCompleteHandler);
             titleSlider.OnSlideOut.AddListener(OnCompleteHandler);
             titleSlider.SlideOut();
         }

@@ -40,6 +40,8 @@ namespace Ralnebex.Scene.Help
             // Unloads only this scene, so the help screen is expected to be loaded additively over
             // another scene.
             SceneManager.UnloadSceneAsync(gameObject.scene.name);
+            // The scene is unloaded once, not again at each frame until it is gone.
+            enabled = false;
         }
     }
 }

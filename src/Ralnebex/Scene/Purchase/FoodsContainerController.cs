@@ -81,9 +81,8 @@ namespace Ralnebex.Scene.Purchase{
 		void SetupScrollrect(){
 			var jsonMgr = JsonManager.Instance;
 			var relIds = SaveManager.Instance.ReleasedFoodIds;
-			// Integer division, so 19 foods with 6 per grid gives 3 pages even though 4 grids are
-			// created.
-			_scroll.HorizontalPages = jsonMgr.Foods.Count / gridButtonLimit;
+			// One page per grid created: 19 foods with 6 per grid give 4 pages.
+			_scroll.HorizontalPages = (int)Mathf.Ceil(jsonMgr.Foods.Count / (float)gridButtonLimit);
 
 			Transform gridTrans = null;
 			for(int i = 0; i < jsonMgr.Foods.Count; i++){

@@ -211,6 +211,7 @@ namespace Ralnebex.Scene.Setting
             layer1CanvasGroup.interactable = false;
             layer1CanvasGroup.alpha = 0;
             // The listener must be added before SlideOut so the completion event is not missed.
+            titleSlider.OnSlideOut.RemoveListener(OnCompleteHandler);
             titleSlider.OnSlideOut.AddListener(OnCompleteHandler);
             titleSlider.SlideOut();
         }

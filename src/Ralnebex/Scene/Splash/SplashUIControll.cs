@@ -94,11 +94,10 @@ namespace Ralnebex.Scene.Splash
 
         public void OnCallbackComplete()
         {
-            // On first launch the title is loaded synchronously instead of activating the pending
-            // load.
+            // On first launch the title load started with the opening is activated.
             if (_isInit)
             {
-                SceneManager.LoadScene("Title");
+                _async.allowSceneActivation = true;
                 return;
             }
             // _async is set here because Start began the load whenever _isInit was false.
