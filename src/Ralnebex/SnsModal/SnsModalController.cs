@@ -49,9 +49,12 @@ namespace Ralnebex.SnsModal
         public void OnClickClose()
         {
             SoundManager.Instance.PlaySE(SoundManager.SE.Back);
-            // The screenshot's sprite and texture go with the modal.
-            Destroy(_shotImage.sprite);
-            Destroy(_shotTex);
+            // The screenshot's texture and the sprite made of it go with the modal.
+            if (_shotTex != null)
+            {
+                Destroy(_shotImage.sprite);
+                Destroy(_shotTex);
+            }
             Destroy(gameObject);
         }
 
