@@ -29,4 +29,14 @@ public static class InProcess
     {
         for (int i = 0; i < count; i++) Engine.Frame();
     }
+
+    /// <summary>What the game prints while the action runs.</summary>
+    public static string Output(Action action)
+    {
+        var output = Debug.Output;
+        var log = new StringWriter();
+        Debug.Output = log;
+        try { action(); } finally { Debug.Output = output; }
+        return log.ToString();
+    }
 }

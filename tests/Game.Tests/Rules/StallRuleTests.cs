@@ -60,12 +60,9 @@ public class StallRuleTests
 
     static string Log(Action action)
     {
-        var output = Debug.Output;
-        var log = new StringWriter();
-        Debug.Output = log;
-        try { action(); } finally { Debug.Output = output; }
-        Assert.DoesNotContain("EXCEPTION", log.ToString());
-        return log.ToString();
+        var log = InProcess.Output(action);
+        Assert.DoesNotContain("EXCEPTION", log);
+        return log;
     }
 
     [Fact]

@@ -92,18 +92,14 @@ public class TabRuleTests
     {
         StartMain(_ => { });
         OpenTab(button);
-        var output = Debug.Output;
-        var log = new StringWriter();
-        Debug.Output = log;
-        try
+        var log = InProcess.Output(() =>
         {
             Program.Run("back");
             Program.Wait(0.1f);
             Program.Run("back");
             Program.Wait(1);
-        }
-        finally { Debug.Output = output; }
-        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), closed));
+        });
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, closed));
     }
 
     [Fact]
