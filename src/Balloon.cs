@@ -83,7 +83,7 @@ public class Balloon : MonoBehaviour, IPointerEnterHandler, IPointerDownHandler
         }
 
         // 表示されたままにして（または放置して）、１２時間過ぎるとスポイル愚痴に！
-        if (TotalTime >= 43200f)
+        if (TotalTime >= GameDef.SPOIL_TIME)
         {
             // Once spoiled, a balloon stops counting time and moving, and its collider (its
             // physics) is off; its Zone still takes the tap that pays for it.
@@ -123,7 +123,7 @@ public class Balloon : MonoBehaviour, IPointerEnterHandler, IPointerDownHandler
         InitGuchi(guestId, guchiId, potPrice, -1, 0);
     }
 
-    public void RestoraGuchi(int guestId, int guchiId, int price, float totalTime)
+    public void RestoreGuchi(int guestId, int guchiId, int price, float totalTime)
     {
         // A positive price marks a restored balloon: it keeps its saved time and starts moving at
         // once. A saved price of 0 would be treated as a new spawn.
@@ -225,9 +225,9 @@ public class Balloon : MonoBehaviour, IPointerEnterHandler, IPointerDownHandler
         }
 
         // Range(-50, 50) excludes 50, so each axis shifts by -50..49 units in world space.
-        int _move = Random.Range(-50, 50);
-        int _move2 = Random.Range(-50, 50);
-        gameObject.transform.position += new Vector3(_move, _move2, 0);
+        int moveX = Random.Range(-50, 50);
+        int moveY = Random.Range(-50, 50);
+        gameObject.transform.position += new Vector3(moveX, moveY, 0);
     }
 
     /// <summary>
@@ -241,11 +241,8 @@ public class Balloon : MonoBehaviour, IPointerEnterHandler, IPointerDownHandler
             return;
         }
 
-        int _x = Random.Range(-20, 20);
-        int _y = Random.Range(-20, 20);
-
-        int dx = _x;
-        int dy = _y;
+        int dx = Random.Range(-20, 20);
+        int dy = Random.Range(-20, 20);
         _direction = new Vector2(dx, dy).normalized;
 
         // 移動が止まっている時は力を加える
@@ -375,20 +372,20 @@ public class Balloon : MonoBehaviour, IPointerEnterHandler, IPointerDownHandler
         if (!save.Guchies[GuestId].ContainsKey(GuchiId))
         {
             // 愚痴データをJsonファイルから取得
-            Ralnebex.Json.Entity.Guchi val = SingletonMonoBehaviour<JsonManager>.Instance.Guchies[GuestId][GuchiId];
+            Ralnebex.Json.Entity.Guchi guchiData = SingletonMonoBehaviour<JsonManager>.Instance.Guchies[GuestId][GuchiId];
             // Complaints without a diary flag are stored as already read, so they never show as
             // unread in the diary.
             save.Guchies[GuestId][GuchiId] = new Ralnebex.SaveData.Entity.Guchi
             {
-                isReadOnDiary = !val.diary_flag
+                isReadOnDiary = !guchiData.diary_flag
             };
 
             // MAX値のポップレベルを出現させます
-            var preLv = (int)val.GetMaxPopLevel();
+            var maxPopLv = (int)guchiData.GetMaxPopLevel();
             // Bump the pending popup count before requesting the popup so it is counted while it
             // waits.
             GameManager.WaitingPopupCount++;    // ポップ出現ポップアップ待ち量加算。
-            GameManager.ShowNewGuchiEvent(GuestId, val.guchi_title, val.guchi_detail, (int)_balloonType, preLv);
+            GameManager.ShowNewGuchiEvent(GuestId, guchiData.guchi_title, guchiData.guchi_detail, (int)_balloonType, maxPopLv);
         }
     }
 
@@ -406,11 +403,11 @@ public class Balloon : MonoBehaviour, IPointerEnterHandler, IPointerDownHandler
         {
             // 通常愚痴
             var save = SingletonMonoBehaviour<SaveManager>.Instance;
-            var val = save.Guchies[GuestId][GuchiId];
-            val.catchedCount++;
+            var guchiSave = save.Guchies[GuestId][GuchiId];
+            guchiSave.catchedCount++;
             // The entry is written back because it may be a struct; changing the local copy alone
             // might not persist.
-            save.Guchies[GuestId][GuchiId] = val;
+            save.Guchies[GuestId][GuchiId] = guchiSave;
 
             if (!_guestViewManager)
             {

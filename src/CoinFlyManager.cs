@@ -15,20 +15,20 @@ public class CoinFlyManager : MonoBehaviour
 
 	public void StartAnima()
 	{
-		var fr = _moveFromObj.transform.localPosition;
-		var pfr = _moveFromObj.GetComponent<RectTransform>();
+		var fromPos = _moveFromObj.transform.localPosition;
+		var fromRect = _moveFromObj.GetComponent<RectTransform>();
 		// Starts from the left edge of the source object, assuming a centred pivot.
-		var iPosFrom = new Vector3(fr.x - pfr.sizeDelta.x / 2, fr.y);
+		var startPos = new Vector3(fromPos.x - fromRect.sizeDelta.x / 2, fromPos.y);
 
-		var to = _moveToObj.transform.localPosition;
-		var pto = _moveToObj.GetComponent<RectTransform>();
+		var toPos = _moveToObj.transform.localPosition;
+		var toRect = _moveToObj.GetComponent<RectTransform>();
 		// Aims at 40% of the width left of the target's centre and a quarter of its height up.
-		var iPosTo = new Vector3(to.x - pto.sizeDelta.x * 0.4f, to.y + pto.sizeDelta.y / 4);
+		var endPos = new Vector3(toPos.x - toRect.sizeDelta.x * 0.4f, toPos.y + toRect.sizeDelta.y / 4);
 
 		// Shows the saved total, not a delta, so the coin that lands last sets the text.
 		var money = SingletonMonoBehaviour<SaveManager>.Instance.Money;
 		var coin = Instantiate(_coinPrefab, gameObject.transform);
 		var flyScript = coin.GetComponent<CoinFly>();
-		flyScript.StartAnima(iPosFrom, iPosTo, money);
+		flyScript.StartAnima(startPos, endPos, money);
 	}
 }

@@ -83,7 +83,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
 
     public static float GuchiDuration;//ぐち再生した時間
-    public static int IsExitEventId = -1;
+    public static int ExitEventGuestId = -1;
 
 
     public static bool IsNewGuchiEvent;
@@ -193,7 +193,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
         // This holds the time left before the decrement, not a bool; UpdateSeat receives the old
         // value to compare with the new one.
-        var isChangeFood = save.ServedFoodsAvailableTime;
+        var prevServedFoodsAvailableTime = save.ServedFoodsAvailableTime;
         save.ServedFoodsAvailableTime -= delta;
         // Clamped so the gauge never goes below empty and the empty-pot check in UpdatePotSprite
         // works.
@@ -203,17 +203,17 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
         // 気持ちの吹き出し制御
 
-        Transform t = _balloonLayer.GetComponentInChildren<Transform>();
+        Transform balloonLayerTransform = _balloonLayer.GetComponentInChildren<Transform>();
         // Iterating a Transform walks its direct children, and every child is expected to have a
         // Balloon.
-        foreach (Transform subT in t)
+        foreach (Transform balloonTransform in balloonLayerTransform)
         {
-          Balloon balloon = subT.gameObject.GetComponent<Balloon>();
+          Balloon balloon = balloonTransform.gameObject.GetComponent<Balloon>();
           balloon.UpdateBalloon(delta);
         }
 
 
-        _guestViewManager.UpdateSeat(delta, save.ServedFoodsAvailableTime, isSaved, isChangeFood, IsFever);
+        _guestViewManager.UpdateSeat(delta, save.ServedFoodsAvailableTime, isSaved, prevServedFoodsAvailableTime, IsFever);
         GuchiDuration += outerDelta;
 
         _rewardButton.UpdateReward(outerDelta);
@@ -267,14 +267,14 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         var save = SaveManager.Instance;
         // 10800 seconds (3 hours) is a full pot: 5400 seconds left gives a gauge of 0.5. Values
         // above 10800 give more than 1.
-        float gaugeValue = save.ServedFoodsAvailableTime / 10800f;
+        float gaugeValue = save.ServedFoodsAvailableTime / GameDef.ODEN_MAX;
         UpdatePotSprite(gaugeValue);
         _odenGaugeSlider.value = gaugeValue;
     }
 
     private Sprite GetPotFoodSprite(int foodId, bool isSinking)
     {
-        return Resources.Load<Sprite>(string.Format("Textures/oden/od1_{0:D2}_{1:D2}", foodId, isSinking ? 2 : 1));
+        return Resources.Load<Sprite>(string.Format(GameDef.POTFOOD_RESOURCE, foodId, isSinking ? 2 : 1));
     }
 
     private void UpdatePotSprite(float odenAvailable)
@@ -389,10 +389,10 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         var save = SaveManager.Instance;
         save.IsGameClear = true;
         var json = JsonManager.Instance;
-        var characterMasters = json.Endings;
+        var endings = json.Endings;
         // The final ending is taken as the last entry of the Endings collection, so it relies on
         // that collection's order.
-        var ending = characterMasters.Last();
+        var ending = endings.Last();
 
         var intentBuilder = new IntentBuilder();
         var intent = intentBuilder.SetEnding(ending.Key)
@@ -562,13 +562,13 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
     private static bool IsReadOnDiary()
     {
         var guchies = SaveManager.Instance.Guchies;
-        foreach (var guchi in guchies)
+        foreach (var guestGuchies in guchies)
         {
-            foreach (var favoriteFoodTalk in guchi.Value)
+            foreach (var guchi in guestGuchies.Value)
             {
-                if (!favoriteFoodTalk.Value.isReadOnDiary)
+                if (!guchi.Value.isReadOnDiary)
                 {
-                    Debug.Log("未読 guest=" + guchi.Key + ", guchi="+favoriteFoodTalk.Key);
+                    Debug.Log("未読 guest=" + guestGuchies.Key + ", guchi="+guchi.Key);
                     return false;
                 }
             }

@@ -59,7 +59,7 @@ public class Guest : MonoBehaviour
     GuestViewManager _guestViewManager;
 
     /// <summary> 初期化時の処理スキップフラグ </summary>
-    bool _hollowSkip = false;
+    bool _skipInit = false;
 
     /// <summary> 帰りの一言を表示したか </summary>
     bool _isShowExitEvent = false;
@@ -86,7 +86,7 @@ public class Guest : MonoBehaviour
     {
         // Maximum stay is 10800 seconds divided by the debug speed, so at speed 1 a guest may stay
         // three hours of play time and at speed 10 only 1080 seconds.
-        _stayTimeMax = 10800f / GameManager.DebugSpeed;
+        _stayTimeMax = GameDef.STAY_TIME_MAX / GameManager.DebugSpeed;
         _guestViewManager = GameObject.Find("GuestViewManager").GetComponent<GuestViewManager>();
     }
 
@@ -116,14 +116,14 @@ public class Guest : MonoBehaviour
             this._guestSeat.ExitEventGuchiId = -1;
             this._guestSeat.IsFirstGuchiPop = true;
             this._guestSeat.FeelLv = PopLevel.LV1;
-            this._hollowSkip = false;
+            this._skipInit = false;
 
         } else {
             // 退席処理をしていれば、SaveDataからSeatDataをセットしておく。
             this._guestSeat = guestSeat;
             // A seat restored from save keeps its energy and exit-event state, because Show skips
             // reinitialising them when this flag is set.
-            this._hollowSkip = true;
+            this._skipInit = true;
             Debug.Log("guestId=" + _guestSeat.Id
                 + ", _guestSeat.Energy=" + _guestSeat.Energy
                 + ", _guestSeat.Pop=" + _guestSeat.Pop
@@ -244,7 +244,7 @@ public class Guest : MonoBehaviour
         return (this._guestSeat.WaitingTime > duration  // 愚痴が出る時間が過ぎた
             && this.CanCreateGuchi(GetServedFoodsAvailableTime(isRestore, _restoreServedFoodsAvailableTime)))
             || isFever && // フィーバー時は出現数増加させる
-                (BalloonLayer.transform.childCount < 50 &&
+                (BalloonLayer.transform.childCount < GameDef.GUCHI_FEVER_COUNT_MAX &&
                 !IsWaitingEvent && // 特定ゲストが帰りの一言を表示しているとき
                 !IsTimeUp());   // 帰る時間
     }
@@ -319,7 +319,7 @@ public class Guest : MonoBehaviour
             (GuestDef.GuestDef.GUEST_POSITION_Y + this.gameObject.GetComponent<RectTransform>().sizeDelta.y) / 2);
 
         // 初期化処理スキップでなければ処理を行う
-        if (!this._hollowSkip)
+        if (!this._skipInit)
         {
             this._guestSeat.IsFirstGuchiPop = true;
             this._guestSeat.ExitEventGuchiId = -1;
@@ -387,7 +387,6 @@ public class Guest : MonoBehaviour
             GameManager.IsGuestExitMessage = true;
             conversationObjects[2].transform.Find("GuestWindow/Text").gameObject.GetComponent<Text>().text
                 = JsonManager.Instance.Characters[this._guestSeat.Id].check_text;
-            var serifs = JsonManager.Instance.System;
             conversationObjects[2].transform.Find("OyajiWindow/Text").gameObject.GetComponent<Text>().text
                 = "谢谢光临\n一共是" + _guestSeat.Charge + "元";
             CanvasFader.Begin(conversationObjects[2], false, CONVERSATION_APPEARANCE_TIME);
@@ -447,7 +446,7 @@ public class Guest : MonoBehaviour
         {
             _isExitTrigger = true;
             GameManager.IsGuestExitMessage = false;
-            GameManager.IsExitEventId = -1;
+            GameManager.ExitEventGuestId = -1;
             SoundManager.Instance.PlaySE(SoundManager.SE.Register);
 
             // 退場時に今月の売上を増加させる。
@@ -475,7 +474,7 @@ public class Guest : MonoBehaviour
         if (!_isExitTrigger)
         {
             _isExitTrigger = true;
-            GameManager.IsExitEventId = -1;
+            GameManager.ExitEventGuestId = -1;
             SoundManager.Instance.PlaySE(SoundManager.SE.Register);
 
             // 退場時に今月の売上を増加させる。
@@ -544,7 +543,7 @@ public class Guest : MonoBehaviour
         }
 
         // ステージ上に30個以上あると愚痴の生成を止める
-        if ((BalloonLayer.transform.childCount >= 30)     // 最大表示数の超過判定
+        if ((BalloonLayer.transform.childCount >= GameDef.GUCHI_COUNT_MAX)     // 最大表示数の超過判定
             || (_guestSeat.Energy <= 0)    // 残数0以下
             || isMinusTime)  // フードによるステータスがマイナス
                {
@@ -615,8 +614,8 @@ public class Guest : MonoBehaviour
 
         // 愚痴を抽選
         int guchiId = guchiRules.ElementAt(UnityEngine.Random.Range(0, guchiRules.Count())).Key;
-        var backScript = instance.GetComponent<Balloon>();
-        backScript.SetGuchi(guestId, guchiId, SaveManager.Instance.ServedFoodsPrice);
+        var balloon = instance.GetComponent<Balloon>();
+        balloon.SetGuchi(guestId, guchiId, SaveManager.Instance.ServedFoodsPrice);
     }
 
 
@@ -708,7 +707,7 @@ public class Guest : MonoBehaviour
 
     /// <summary>現状の愚痴数を取得</summary>
     /// <returns></returns>
-    private int CurrentExcludeGuchiCount() {
+    private int CurrentExitEventGuchiCount() {
         if (BalloonLayer == null)
         {
             return 0;
@@ -738,7 +737,7 @@ public class Guest : MonoBehaviour
     {
         if (status == Status.ACTIVE)
         {
-            int exitEventCount = CurrentExcludeGuchiCount();
+            int exitEventCount = CurrentExitEventGuchiCount();
             // && binds tighter than ||, so the guest leaves either when time or food has run out
             // with only exit-event bubbles left, or when all bubbles are spent, each is collected
             // or an exit-event bubble, and none but exit-event bubbles remain on screen.
@@ -777,11 +776,11 @@ public class Guest : MonoBehaviour
                 {
                     // 退席イベント
                     // 退席準備へ入ったゲストがいなければ、このゲストを登録する。
-                    if (GameManager.IsExitEventId == -1) {
-                        GameManager.IsExitEventId = _guestSeat.Id;
+                    if (GameManager.ExitEventGuestId == -1) {
+                        GameManager.ExitEventGuestId = _guestSeat.Id;
                     }
                     // 現在のゲストが条件を満たしていれば、退席させる。
-                    if (GameManager.IsExitEventId == _guestSeat.Id) {
+                    if (GameManager.ExitEventGuestId == _guestSeat.Id) {
                         status = Status.FADEOUT;
                         Debug.Log("退席");
                         ShowExitMessage();
@@ -952,18 +951,18 @@ public class Guest : MonoBehaviour
         }
         var guestSave = saveManager.Guests[id];
         this._guestSeat.Collection++;
-        var prevFeelLv = guestSave.GetRegularLevel();
+        var prevRegularLv = guestSave.GetRegularLevel();
         guestSave.catchedCount += guchiType;
 
         // 捕獲数更新
         saveManager.Guests[id] = guestSave;
-        var resultFeelLv = guestSave.GetRegularLevel();
+        var resultRegularLv = guestSave.GetRegularLevel();
         // The level-up event fires only when the catch count moves the regular level.
-        if (prevFeelLv != resultFeelLv)
+        if (prevRegularLv != resultRegularLv)
         {
             Debug.Log("常連度up:" + this._guestSeat.Id);
             GameManager.ShowLevelUpEvent(this._guestSeat.Id,
-                (int)resultFeelLv);
+                (int)resultRegularLv);
         }
     }
 
@@ -983,7 +982,7 @@ public class Guest : MonoBehaviour
     /// <summary>残排出数を初期化</summary>
     public void InitEnergy(int level) {
         // 最初のレベルは1→ levelを0スタートに変換し1上げるため、levelを直接使用している。
-        this._guestSeat.Energy = ((int)level - 1) * 10 + UnityEngine.Random.Range(0, 10);
+        this._guestSeat.Energy = (level - 1) * 10 + UnityEngine.Random.Range(0, 10);
 
         // 0だったらする場合は1にしておく。
         if (this._guestSeat.Energy == 0) {

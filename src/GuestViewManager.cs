@@ -80,12 +80,12 @@ public class GuestViewManager : MonoBehaviour
 				// One arrival per 10 seconds of accumulated time, and at most one per seat in a
 				// single call, so a large restored deltaTime can fill every free seat at once. Both
 				// the threshold and the subtraction are divided by DebugSpeed.
-				for (var i = 0; save.GuestApperCountup >= 10f/GameManager.DebugSpeed && i < this._guests.Count(); i++)
+				for (var i = 0; save.GuestApperCountup >= GameDef.GUEST_APPEAR_INTERVAL/GameManager.DebugSpeed && i < this._guests.Count(); i++)
 				{
 					var result = this.UpdateGuestSeat(isRestore, restoreServedFoodsAvailableTime);
 					if (result)
 					{
-						save.GuestApperCountup -= 10f/GameManager.DebugSpeed;
+						save.GuestApperCountup -= GameDef.GUEST_APPEAR_INTERVAL/GameManager.DebugSpeed;
 					}
 					else
 					{
@@ -102,40 +102,40 @@ public class GuestViewManager : MonoBehaviour
 			guest.UpdateGuest(deltaTime, isRestore, restoreServedFoodsAvailableTime, isFever);
 		}
 
-		List<int> wvList = new List<int> { (int)Guest.Position.Left, (int)Guest.Position.Center, (int)Guest.Position.Right };
-		List<int> currentWvList = new List<int>();
+		List<int> remainingSeats = new List<int> { (int)Guest.Position.Left, (int)Guest.Position.Center, (int)Guest.Position.Right };
+		List<int> guchiAddedSeats = new List<int>();
 
 		// Each pass gives every seat still producing complaints another AddGuchi call; a seat
 		// leaves the list on its first false, so the loop ends only once every seat has returned
 		// false.
-		while (wvList.Count != 0)
+		while (remainingSeats.Count != 0)
 		{
 			// Walking backwards lets RemoveAt drop the current entry without skipping the next
 			// one.
-			for (var i = wvList.Count - 1; i >= 0; i--)
+			for (var i = remainingSeats.Count - 1; i >= 0; i--)
 			{
-				var guest = this._guests[wvList[i]];
-				var IsWv = guest.AddGuchi(deltaTime, isRestore, isFever);
-				if (IsWv)
+				var guest = this._guests[remainingSeats[i]];
+				var isGuchiAdded = guest.AddGuchi(deltaTime, isRestore, isFever);
+				if (isGuchiAdded)
 				{
-					if (!currentWvList.Contains(wvList[i]))
+					if (!guchiAddedSeats.Contains(remainingSeats[i]))
 					{
-						currentWvList.Add(wvList[i]);
+						guchiAddedSeats.Add(remainingSeats[i]);
 					}
 					continue;
 				}
 				else
 				{
-					wvList.RemoveAt(i);
+					remainingSeats.RemoveAt(i);
 				}
 			}
 		}
 		// ResetGuchi runs once for each seat that produced at least one complaint, after all seats
 		// are done.
-		for (var i = 0; i < currentWvList.Count; i++)
+		for (var i = 0; i < guchiAddedSeats.Count; i++)
 		{
 
-			var guest = this._guests[currentWvList[i]];
+			var guest = this._guests[guchiAddedSeats[i]];
 			guest.ResetGuchi(deltaTime, isRestore);
 		}
 	}
@@ -162,15 +162,15 @@ public class GuestViewManager : MonoBehaviour
 		var balloons = save.GetSaveBalloons();
 		foreach(var balloon in balloons)
 		{
-			GameObject newObj = (GameObject)Resources.Load("Prefabs/Balloon");
-			GameObject obj = Instantiate(newObj, new Vector2(this.gameObject.transform.localPosition.x, this.gameObject.transform.localPosition.y+185f), Quaternion.identity) as GameObject;
+			GameObject balloonPrefab = (GameObject)Resources.Load("Prefabs/Balloon");
+			GameObject obj = Instantiate(balloonPrefab, new Vector2(this.gameObject.transform.localPosition.x, this.gameObject.transform.localPosition.y+185f), Quaternion.identity);
 			obj.transform.SetParent(this._balloonLayerObj.transform, false);
 			obj.transform.localScale = new Vector3(1f, 1f, 1f);
 			// The spawn position given to Instantiate is overwritten here by the saved
 			// coordinates, after reparenting with worldPositionStays false.
 			obj.transform.localPosition = new Vector3(balloon.posX, balloon.posY, 0f);
 			var newBalloon = obj.GetComponent<Balloon>();
-			newBalloon.RestoraGuchi(balloon.guestId, balloon.guchiId, balloon.price, balloon.totalTime);
+			newBalloon.RestoreGuchi(balloon.guestId, balloon.guchiId, balloon.price, balloon.totalTime);
 		}
 	}
 
@@ -182,10 +182,10 @@ public class GuestViewManager : MonoBehaviour
 		// A seat counts as empty only if marked SEAT_EXIT and its guest is not held for an event;
 		// dimmed guests keep their seat blocked.
 		this._isEmpty = false;
-		var guest_seats = SingletonMonoBehaviour<SaveManager>.Instance.SeatGuestIds;
-		for (var i = 0; i < guest_seats.Count; i++)
+		var seatGuestIds = SingletonMonoBehaviour<SaveManager>.Instance.SeatGuestIds;
+		for (var i = 0; i < seatGuestIds.Count; i++)
 		{
-			if (guest_seats[i] == GameDef.SEAT_EXIT && !this._guests[i].IsWaitingEvent)
+			if (seatGuestIds[i] == GameDef.SEAT_EXIT && !this._guests[i].IsWaitingEvent)
 			{
 				this._isEmpty = true;
 				break;
@@ -247,8 +247,7 @@ public class GuestViewManager : MonoBehaviour
 		{
 			// Uniform pick among the remaining candidates; null means no one is eligible and the
 			// seat stays empty.
-			var num = guests[Random.Range(0, guests.Count)];
-			return num;
+			return guests[Random.Range(0, guests.Count)];
 		}
 
 		return null;
@@ -264,10 +263,10 @@ public class GuestViewManager : MonoBehaviour
 	{
 		if(GameManager.IsExitEvent){ return; }
 		
-		var num = this.GetAppearGuestNumber();
-		if(num == null){ return; }
+		var appearGuestNumber = this.GetAppearGuestNumber();
+		if(appearGuestNumber == null){ return; }
 
-		var guestNumber = num.Value;
+		var guestNumber = appearGuestNumber.Value;
 
 		
 		var save = SingletonMonoBehaviour<SaveManager>.Instance;
@@ -311,20 +310,20 @@ public class GuestViewManager : MonoBehaviour
 
 		// 空いた席があればそのうち１つに新しい客をセットする
 		var seatGuestIds = SingletonMonoBehaviour<SaveManager>.Instance.SeatGuestIds;
-		var numbersNull = new List<int>();
+		var emptySeatIndexes = new List<int>();
 		for (var i = 0; i < seatGuestIds.Count; i++)
 		{
 			if (seatGuestIds[i] == GameDef.SEAT_EXIT)
 			{
-				numbersNull.Add(i);
+				emptySeatIndexes.Add(i);
 			}
 		}
-		if (numbersNull.Count > 0)
+		if (emptySeatIndexes.Count > 0)
 		{
 
-			var index = Random.Range(0, numbersNull.Count);
+			var index = Random.Range(0, emptySeatIndexes.Count);
 			// display.
-			this.DrawGuest(numbersNull[index], this._guests[numbersNull[index]], isRestore);
+			this.DrawGuest(emptySeatIndexes[index], this._guests[emptySeatIndexes[index]], isRestore);
 			this.UpdateEmptySeat();
 		}
 

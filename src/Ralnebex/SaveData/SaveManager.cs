@@ -14,7 +14,7 @@ namespace Ralnebex.SaveData {
     /// </summary>
     public class SaveManager : SingletonMonoBehaviour<SaveManager> {
         const int SAVE_VERSION = 1;
-        private bool _isSaveing;
+        private bool _isSaving;
 
         private float _autoSaveTime;
         private const int AUTO_SAVE_SPAN = 180; //3分ごとに自動セーブ
@@ -74,13 +74,13 @@ namespace Ralnebex.SaveData {
         /// objects, which must then be present.
         /// </summary>
         public void Save(bool isGameManager) {
-            if (!_isSaveing) {
+            if (!_isSaving) {
                 //ここから二重実行に注意
                 Debug.Log("SaveManager: Save");
 
                 // Guards against a second save starting while this one writes, so the flag is
                 // cleared only at the end.
-                _isSaveing = true;
+                _isSaving = true;
                 PlayerPrefs.SetInt(SaveKey.PREF_KEY_SAVE_VERSION, SAVE_VERSION);
                 PlayerPrefs.SetString(SaveKey.PREF_KEY_IS_SAVE_INITED, IsSaveInited.ToString());
 
@@ -109,15 +109,15 @@ namespace Ralnebex.SaveData {
                     // Always three entries here, so this check never fails; each seat object must
                     // exist for every index used below.
                     if (seats.Count > 0) {
-                        var seats2 = new List<GuestSeta>();
+                        var seatGuests = new List<GuestSeta>();
                         // Walks SeatGuestIds, which ResetSeat sizes to three, so it must not
                         // exceed the three seat objects.
                         for (var i = 0; i < SeatGuestIds.Count; ++i) {
                             var seat = seats[i];
                             var seta = seat.GetComponent<Guest>().GetGuestSeta();
-                            seats2.Add(seta);
+                            seatGuests.Add(seta);
                         }
-                        PlayerPrefsUtility.SaveList(SaveKey.PREF_KEY_SEAT_GUEST_SEATS, seats2);
+                        PlayerPrefsUtility.SaveList(SaveKey.PREF_KEY_SEAT_GUEST_SEATS, seatGuests);
                     }
                 }
                 if (isGameManager) {
@@ -147,7 +147,7 @@ namespace Ralnebex.SaveData {
 
                 // Flushes to disk; values set before this can be lost if the app is killed first.
                 PlayerPrefs.Save();
-                _isSaveing = false;
+                _isSaving = false;
                 Debug.Log("セーブした");
             }
         }
@@ -221,8 +221,8 @@ namespace Ralnebex.SaveData {
                 ReviewCount = 0;
 
                 // Foods with a release condition of 0 or less start unlocked.
-                var kvp = JsonManager.Instance.Foods.Where(f => f.Value.release_conditions <= 0);
-                foreach (var kv in kvp) {
+                var unlockedFoods = JsonManager.Instance.Foods.Where(f => f.Value.release_conditions <= 0);
+                foreach (var kv in unlockedFoods) {
                     ReleasedFoodIds.Add(kv.Key);
                 }
             }

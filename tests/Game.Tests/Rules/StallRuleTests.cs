@@ -13,7 +13,7 @@ using SavedGuest = Ralnebex.SaveData.Entity.Guest;
 
 namespace Game.Tests.Rules;
 
-/// <summary>The stall's rules (jobs 3 to 13) where the job tests take another path, through the game's own classes.</summary>
+/// <summary>The stall's rules where the job tests take another path, through the game's own classes.</summary>
 [Collection("engine")]
 public class StallRuleTests
 {
@@ -47,7 +47,7 @@ public class StallRuleTests
         var obj = Object.Instantiate((GameObject)Resources.Load("Prefabs/Balloon"));
         obj.transform.SetParent(GameObject.Find("BalloonLayer").transform, false);
         var balloon = obj.GetComponent<Balloon>();
-        balloon.RestoraGuchi(guestId, guchiId, 33, totalTime);
+        balloon.RestoreGuchi(guestId, guchiId, 33, totalTime);
         return balloon;
     }
 
