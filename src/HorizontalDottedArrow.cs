@@ -137,9 +137,9 @@ public class HorizontalDottedArrow : MonoBehaviour
         _snap.SnapHorizontalTo(page);
     }
 
-    private void InitializeIndicator(int number)
+    private void InitializeIndicator(int pageCount)
     {
-        for (int i = 0; i < number; i++)
+        for (int i = 0; i < pageCount; i++)
         {
             GameObject obj = Instantiate(indicatorPrefab);
             Toggle toggle = obj.GetComponent<Toggle>();

@@ -65,9 +65,7 @@ namespace Ralnebex.SnsModal
             name += ".";
             name += extension;
 
-            string filepath = Path.Combine(Application.temporaryCachePath, name);
-
-            return filepath;
+            return Path.Combine(Application.temporaryCachePath, name);
         }
     }
 }

@@ -43,19 +43,19 @@ namespace Ralnebex.Scene.Diary
 
         void Update()
         {
-            var flag = false;
+            var isEndingSceneOpen = false;
             // The ending player is loaded additively, so while its scene is open the back key
             // belongs to it and must not also close the diary underneath.
             for (var i = 0; i < SceneManager.sceneCount; i++)
             {
                 if (SceneManager.GetSceneAt(i).name == "Ending")
                 {
-                    flag = true;
+                    isEndingSceneOpen = true;
                     break;
                 }
             }
 
-            if (!flag)
+            if (!isEndingSceneOpen)
             {
                 // Back first closes an open detail view; only when none is shown does it leave the
                 // diary.
@@ -88,10 +88,10 @@ namespace Ralnebex.Scene.Diary
                     // The home node replays the opening with a fade-in and restores the main music
                     // and banner when it finishes.
                     var intentBuilder = new IntentBuilder();
-                    var ir =
+                    var intent =
                         intentBuilder.SetOpening().SetFadeIn(true).SetCallbackComplete(OnCallbackEventComplete).
                             GetIntent();
-                    Ending.UIController.ShowEnding(ir);
+                    Ending.UIController.ShowEnding(intent);
                 });
 
             // Endingページの要素を追加
@@ -110,9 +110,9 @@ namespace Ralnebex.Scene.Diary
                         jsonMgr.System["OYAJI_TAB_ED" + ending.Value.main_end + "_TEXT"], false, nodeObj =>
                         {
                             var intentBuilder = new IntentBuilder();
-                            var ir = intentBuilder.SetEnding(endingId).SetFadeIn(true)
+                            var intent = intentBuilder.SetEnding(endingId).SetFadeIn(true)
                                 .SetCallbackComplete(OnCallbackEventComplete).GetIntent();
-                            Ending.UIController.ShowEnding(ir);
+                            Ending.UIController.ShowEnding(intent);
                         });
                 }
                 else
@@ -159,9 +159,9 @@ namespace Ralnebex.Scene.Diary
                             var save = SingletonMonoBehaviour<SaveManager>.Instance;
                             // The saved entry is read, changed and stored back, so the read flag
                             // is written into the save dictionary itself.
-                            var guchiDate = save.Guchies[guestId][guchiId];
-                            guchiDate.isReadOnDiary = true;
-                            save.Guchies[guestId][guchiId] = guchiDate;
+                            var savedGuchi = save.Guchies[guestId][guchiId];
+                            savedGuchi.isReadOnDiary = true;
+                            save.Guchies[guestId][guchiId] = savedGuchi;
                             // The "New" mark is hidden on the tapped node at once instead of
                             // rebuilding the list.
                             nodeObj.Find("New").gameObject.SetActive(false);

@@ -22,14 +22,12 @@ namespace Ralnebex.Scene.Diary
             // Guest ids are zero-based but the files are numbered from one: id -1 loads "ch4_00",
             // id 0 loads "ch4_01".
             guestId++;
-            var sprite = Resources.Load<Sprite>(string.Format(GUEST_RESOURCE, guestId));
-            return sprite;
+            return Resources.Load<Sprite>(string.Format(GUEST_RESOURCE, guestId));
         }
 
         public static Sprite GetBalloonSprite(BalloonType type)
         {
-            var sprite = Resources.Load<Sprite>(string.Format(BALLOON_RESOURCE, (int) type));
-            return sprite;
+            return Resources.Load<Sprite>(string.Format(BALLOON_RESOURCE, (int) type));
         }
     }
 }

@@ -143,9 +143,9 @@ namespace Ralnebex.Scene.Guest
 
                         // Read, change and write back so the isRead change is stored in the save
                         // dictionary even if Guchi is a struct.
-                        var x = SingletonMonoBehaviour<SaveManager>.Instance.Guchies[guestId][guchiId];
-                        x.isRead = true;
-                        SingletonMonoBehaviour<SaveManager>.Instance.Guchies[guestId][guchiId] = x;
+                        var savedGuchi = SingletonMonoBehaviour<SaveManager>.Instance.Guchies[guestId][guchiId];
+                        savedGuchi.isRead = true;
+                        SingletonMonoBehaviour<SaveManager>.Instance.Guchies[guestId][guchiId] = savedGuchi;
                     });
                 }
             }

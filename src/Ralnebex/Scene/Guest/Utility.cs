@@ -89,8 +89,7 @@ namespace Ralnebex.Scene.Guest
         /// </summary>
         public static Sprite GetCellSprite(BalloonType type)
         {
-            Sprite conpAtlas = Resources.Load<Sprite>(string.Format(CELL_RESOURCE, (int)type));
-            return conpAtlas;
+            return Resources.Load<Sprite>(string.Format(CELL_RESOURCE, (int)type));
         }
 
         /// <summary>
@@ -99,8 +98,7 @@ namespace Ralnebex.Scene.Guest
         public static Sprite GetLockCellSprite(int guestId)
         {
             // Lock images are numbered from 1, so guestId 0 loads "ch5_01".
-            Sprite cellLock = Resources.Load<Sprite>(string.Format(CELL_LOCK_RESOURCE, guestId + 1));
-            return cellLock;
+            return Resources.Load<Sprite>(string.Format(CELL_LOCK_RESOURCE, guestId + 1));
         }
 
         /// <summary>

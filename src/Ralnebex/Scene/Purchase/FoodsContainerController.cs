@@ -87,7 +87,7 @@ namespace Ralnebex.Scene.Purchase{
 			Transform gridTrans = null;
 			for(int i = 0; i < jsonMgr.Foods.Count; i++){
 				//index ベース にidを作る
-				int index = i + 1;
+				int foodId = i + 1;
 				// Starts a new grid every gridButtonLimit buttons; for example, with a limit of 6,
 				// indices 0, 6 and 12 each begin a grid.
 				if(i % gridButtonLimit == 0){
@@ -97,9 +97,9 @@ namespace Ralnebex.Scene.Purchase{
 				var obj = Instantiate(foodButtonPrefab, gridTrans, false);
 				// Locked foods still take a grid cell, but they are not configured and get no
 				// click handler.
-				if(relIds.Contains(index)){
+				if(relIds.Contains(foodId)){
 					var foodButton = obj.GetComponent<FoodButtonController>();
-					foodButton.SetOdenId(index);
+					foodButton.SetOdenId(foodId);
 					buttonMatrix[i] = foodButton;
 				}
 			}

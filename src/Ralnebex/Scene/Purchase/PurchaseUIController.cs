@@ -119,7 +119,7 @@ namespace Ralnebex.Scene.Purchase
             mgr.GuestApperCountup = 0.0f;
             // Sets how long the purchased foods stay available, and GuestApperCountup is reset at
             // the same time.
-            mgr.ServedFoodsAvailableTime = 10800;
+            mgr.ServedFoodsAvailableTime = GameDef.ODEN_MAX;
             // Assigns the list object itself, not a copy.
             mgr.ServedFoodIds = _selectedFoodIds;
             return true;

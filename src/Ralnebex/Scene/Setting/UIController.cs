@@ -99,11 +99,11 @@ namespace Ralnebex.Scene.Setting
         }
 
         /// <summary>
-        /// sw is the on state, so true shows the ON sprites for both the button and its dot.
+        /// isOn is the on state, so true shows the ON sprites for both the button and its dot.
         /// </summary>
-        void ReplaceButtonSprites(bool sw, Image button, Image dot)
+        void ReplaceButtonSprites(bool isOn, Image button, Image dot)
         {
-            if (sw)
+            if (isOn)
             {
                 button.sprite = BUTTON_ON;
                 dot.sprite = DOT_ON;

@@ -20,7 +20,7 @@ namespace Ralnebex.Scene.Splash
         Camera _camera;
 
         AsyncOperation _async;
-        bool _isInit;
+        bool _isFirstLaunch;
 
         private void Start()
         {
@@ -33,10 +33,10 @@ namespace Ralnebex.Scene.Splash
             Application.targetFrameRate = 45;
 
             //  まだセーブファイルが初期化されていなかったら初期化ファイルとみなして終了処理時に再起動を掛ける
-            _isInit = (SaveManager.Instance.IsSaveInited == false);
+            _isFirstLaunch = (SaveManager.Instance.IsSaveInited == false);
 
             //  セーブが初期化されていた場合、バックグラウンドでタイトルシーンを読み込む
-            if (!_isInit)
+            if (!_isFirstLaunch)
             {
                 AsyncLoadTitle();
             }
@@ -95,12 +95,12 @@ namespace Ralnebex.Scene.Splash
         public void OnCallbackComplete()
         {
             // On first launch the title load started with the opening is activated.
-            if (_isInit)
+            if (_isFirstLaunch)
             {
                 _async.allowSceneActivation = true;
                 return;
             }
-            // _async is set here because Start began the load whenever _isInit was false.
+            // _async is set here because Start began the load whenever _isFirstLaunch was false.
             _async.allowSceneActivation = true;
         }
     }
