@@ -10,30 +10,30 @@ public class Button01 : MonoBehaviour
         GetComponent<Button>().onClick.AddListener(() => onClick());
 
         // OnExit
-        EventTrigger.Entry downEntry = new EventTrigger.Entry();
+        EventTrigger.Entry exitEntry = new EventTrigger.Entry();
         // Leaving the button also shrinks it back, so a press dragged off the button does not stay
         // enlarged.
-        downEntry.eventID = EventTriggerType.PointerExit;
-        downEntry.callback.AddListener((tmp) => { onClick(); });
+        exitEntry.eventID = EventTriggerType.PointerExit;
+        exitEntry.callback.AddListener((tmp) => { onClick(); });
 
         // OnEnter
-        EventTrigger.Entry downExit = new EventTrigger.Entry();
+        EventTrigger.Entry enterEntry = new EventTrigger.Entry();
         // Hovering and pressing both grow the button to 1.1.
-        downExit.eventID = EventTriggerType.PointerEnter;
-        downExit.callback.AddListener((tmp) => { onPushDown(); });
+        enterEntry.eventID = EventTriggerType.PointerEnter;
+        enterEntry.callback.AddListener((tmp) => { onPushDown(); });
 
         // OnDown
-        EventTrigger.Entry upEntry = new EventTrigger.Entry();
-        upEntry.eventID = EventTriggerType.PointerDown;
-        upEntry.callback.AddListener((tmp) => { onPushDown(); });
+        EventTrigger.Entry downEntry = new EventTrigger.Entry();
+        downEntry.eventID = EventTriggerType.PointerDown;
+        downEntry.callback.AddListener((tmp) => { onPushDown(); });
 
         var trigger = gameObject.AddComponent<EventTrigger>();
         // Replaces any entry list the new EventTrigger starts with, so only these three entries
         // are active.
         trigger.triggers = new System.Collections.Generic.List<EventTrigger.Entry>();
-        trigger.triggers.Add(upEntry);
         trigger.triggers.Add(downEntry);
-        trigger.triggers.Add(downExit);
+        trigger.triggers.Add(exitEntry);
+        trigger.triggers.Add(enterEntry);
     }
 
     private void OnDisable()
@@ -41,9 +41,9 @@ public class Button01 : MonoBehaviour
         // Stops a running tween first, or it would keep writing scale after the reset; x and y go
         // back to 1 so the button is not left enlarged when re-enabled.
         iTween.Stop(gameObject);
-        Vector3 sc = gameObject.transform.localScale;
-        sc.x = 1; sc.y = 1;
-        gameObject.transform.localScale = sc;
+        Vector3 scale = gameObject.transform.localScale;
+        scale.x = 1; scale.y = 1;
+        gameObject.transform.localScale = scale;
     }
 
     public void onPushDown()

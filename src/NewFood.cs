@@ -95,13 +95,13 @@ public class NewFood : MonoBehaviour
 			base.gameObject.SetActive (true);
 			CanvasFader.Begin (base.gameObject, false, 0.5f);
 			this._popupTitleObj.GetComponent<Popup> ().StartAnim ();
-			Sprite s = Utility.GetOdenSprite(this._foodId);
+			Sprite foodSprite = Utility.GetOdenSprite(this._foodId);
 			// The sprite's texture rect gives the frame size so the image shows at pixel size.
-			float width = s.textureRect.width;
-			float height = s.textureRect.height;
+			float width = foodSprite.textureRect.width;
+			float height = foodSprite.textureRect.height;
 
 			this._guestObj.GetComponent<Image> ().GetComponent<RectTransform>().sizeDelta = new Vector2(width, height);
-			this._guestObj.GetComponent<Image> ().sprite = s;
+			this._guestObj.GetComponent<Image> ().sprite = foodSprite;
 			this._nameObj.GetComponent<Text> ().text = this._title;
 			this._detailObj.GetComponent<Text> ().text = this._detail;
 			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SoundManager.SE.NewFood);

@@ -52,7 +52,7 @@ public class RewardButton : MonoBehaviour
     }
     
 
-    int xTime =1;
+    int _nextShowingNumber =1;
     /// <summary>
     /// The caller supplies deltaTime. The first showing comes after 30 seconds; each later one
     /// comes 300 seconds after the previous one, because EnableBtn resets _totalTime.
@@ -61,15 +61,15 @@ public class RewardButton : MonoBehaviour
     {
 
         _totalTime += deltaTime;
-        if(_totalTime >= 30 && xTime==1)
+        if(_totalTime >= 30 && _nextShowingNumber==1)
         {
             EnableBtn();
-            xTime++;
+            _nextShowingNumber++;
         }
-        if (_totalTime >= 300&& xTime!=1)
+        if (_totalTime >= 300&& _nextShowingNumber!=1)
         {
             EnableBtn();
-            xTime++;
+            _nextShowingNumber++;
         }
             // 2分経ったら非活性化
             if (_totalViewTime > 2 * 60)
@@ -151,7 +151,7 @@ public class RewardButton : MonoBehaviour
         // Hides the button before the dialog opens, so it cannot be pressed twice.
         DisableButton();
 
-        _rewardDialog = Instantiate(_rewardDialogPrefab, _popupLayer) as GameObject;
+        _rewardDialog = Instantiate(_rewardDialogPrefab, _popupLayer);
         _rewardDialog.SetActive(true);
         CanvasFader.Begin(_rewardDialog, false, 0.5f, false);
     }

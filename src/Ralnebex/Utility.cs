@@ -16,54 +16,49 @@ namespace Ralnebex
 			// Ids are zero-based and file names one-based. Guest 0 at level 2 loads ch1_01_02.
 			++guestId;
 			string path = String.Format(CHARACTER_TILT_FORMAT, guestId, (int)popLevel);
-			Sprite sprite = Resources.Load<Sprite>(path);
-			return sprite;
+			return Resources.Load<Sprite>(path);
 		}
 
 		public static Sprite GetBallonBackground(BalloonType type)
 		{
 			string path = String.Format(BALLOON_BG_FORMAT, (int)type);
-			Sprite sprite = Resources.Load<Sprite>(path);
-			return sprite;
+			return Resources.Load<Sprite>(path);
 		}
 
 		public static Sprite GetSpoilBallonBackground()
 		{
 			// A string argument ignores the D2 format, so the path ends in "balloonxx".
 			string path = String.Format(BALLOON_BG_FORMAT, "xx");
-			Sprite sprite = Resources.Load<Sprite>(path);
-			return sprite;
+			return Resources.Load<Sprite>(path);
 		}
 
 		public static Sprite GetOdenSprite(int odenId)
 		{
 			string path = String.Format(ODEN_RESOURCE, odenId);
-			Sprite sprite = Resources.Load<Sprite>(path);
-			return sprite;
+			return Resources.Load<Sprite>(path);
 		}
 
 		public static Sprite GetTitleFrame(int type)
 		{
 			string path = String.Format(GUCHI_TITLEFRAME_RESOURCE, type);
-			Sprite sprite = Resources.Load<Sprite>(path);
-			return sprite;
+			return Resources.Load<Sprite>(path);
 		}
 
-		private static string GetCharaFileName(int no, int level)
+		private static string GetCharaFileName(int guestId, int level)
 		{
-			no++;
+			guestId++;
 			// The level gets a single "0" pad, so only one-digit levels match the file names.
-			return "Textures/chara/ch1_" + no.ToString().PadLeft(2, '0') + "_0" + level;
+			return "Textures/chara/ch1_" + guestId.ToString().PadLeft(2, '0') + "_0" + level;
 		}
 
-		public static Sprite GetCharaSprite(int no, int level)
+		public static Sprite GetCharaSprite(int guestId, int level)
 		{
-			return Resources.Load<Sprite>(GetCharaFileName(no, level));
+			return Resources.Load<Sprite>(GetCharaFileName(guestId, level));
 		}
 
-		public static Texture2D GetCharaTexture(int no, int level)
+		public static Texture2D GetCharaTexture(int guestId, int level)
 		{
-			return Resources.Load<Texture2D>(GetCharaFileName(no, level));
+			return Resources.Load<Texture2D>(GetCharaFileName(guestId, level));
 		}
 
 		public static int gcd(int a, int b)
@@ -91,13 +86,13 @@ namespace Ralnebex
 			return ((currentDateTime - oldDateTime) / 10000000);
 		}
 
-		static float time;
+		static float lastCheckedTime;
 		public static bool IsDownBackKey()
 		{
 			// The key is reported only to the first caller in a frame, and later callers in that
 			// frame get false.
-			if (time != Time.time) {
-				time = Time.time;
+			if (lastCheckedTime != Time.time) {
+				lastCheckedTime = Time.time;
 				return Input.GetKeyDown(KeyCode.Escape);
 			}
 			return false;

@@ -76,9 +76,7 @@ namespace Pririmex.Ads
 
 		bool IsShowHouseAd()
 		{
-			var ret = false;
-
-			return ret;
+			return false;
 		}
 
 		public void OnClickClosed ()
