@@ -2,7 +2,7 @@ using static Game.Tests.PlayerProcess;
 
 namespace Game.Tests.Jobs;
 
-/// <summary>Jobs 1, 2, 20 and 21: start, title, the Debug scene and the Help scene.</summary>
+/// <summary>Start, title, the Debug scene and the Help scene.</summary>
 public class BootTests
 {
     [Fact]

@@ -7,7 +7,7 @@ using SavedBalloon = Ralnebex.SaveData.Entity.Balloon;
 
 namespace Game.Tests.Jobs;
 
-/// <summary>Jobs 7 to 13: exit talk, completion, save and restore, reward, back key, notification, review.</summary>
+/// <summary>Exit talk, completion, save and restore, reward, back key, notification, review.</summary>
 public class StallFlowTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using static Game.Tests.PlayerProcess;
 
 namespace Game.Tests.Jobs;
 
-/// <summary>Jobs 3 to 6: the stall, guests, balloons and leaving, in the Main scene alone.</summary>
+/// <summary>The stall, guests, balloons and leaving, in the Main scene alone.</summary>
 public class StallTests
 {
     /// <summary>Pages through the first-run help; its last page closes it (the gift comes 0.9 s before the end).</summary>

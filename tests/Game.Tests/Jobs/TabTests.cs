@@ -3,7 +3,7 @@ using static Game.Tests.PlayerProcess;
 
 namespace Game.Tests.Jobs;
 
-/// <summary>Jobs 14 to 19: the stall's tabs (shop, food catalogue, guest book, diary, settings) and the share canvas.</summary>
+/// <summary>The stall's tabs (shop, food catalogue, guest book, diary, settings) and the share canvas.</summary>
 public class TabTests
 {
     /// <summary>Pages through the first-run help; its last page closes it and gives foods 1 to 3.</summary>
