@@ -395,7 +395,7 @@ public class Balloon : MonoBehaviour, IPointerEnterHandler, IPointerDownHandler
         if (_isSpoil)
         {
             // A spoiled balloon pays a flat 10 instead of its stored price.
-            _guestViewManager.AddGuestCharge(GuestId, 10);
+            _guestViewManager.AddGuestCharge(GuestId, GameDef.SPOIL_PAY);
 
             _guestViewManager.AddSpoilGuchiCollectionCount(GuestId);
         }

@@ -49,7 +49,7 @@ public class GameDef
     /// <summary>
     /// 食べ物ダメにする時の逸失利益
     /// </summary>
-    public const int SOIL_PAY = 10;
+    public const int SPOIL_PAY = 10;
 
     public static int NOTIFICATION_ODEN_POD_MIN_SEC = 180;
 
